@@ -1,0 +1,64 @@
+using UnityEngine;
+
+public class IPChecker {
+	
+	/// <summary>
+	/// Returns true if the address falls inside any "start-end" line of the list. Addresses with no
+	/// dot always return true.
+	/// </summary>
+	public static bool IsIPOfCountry(TextAsset ipList, string ipAddress)
+	{
+		if(ipAddress.Contains(".") == false)
+		{
+			return true;	
+		}
+		
+		int[] ipNumbers = FromStringToIpNumber(ipAddress);
+		
+		string[] allIpLines = ipList.text.Split(new string[]{"\r\n","\n"},System.StringSplitOptions.None);
+		
+		foreach(string ipLine in allIpLines)
+		{
+			string[] ipNums = ipLine.Split("-".ToCharArray(),System.StringSplitOptions.RemoveEmptyEntries);
+			// Blank or malformed lines are skipped.
+			if(ipNums.Length < 2)
+			{
+				continue;
+			}
+			if(IsIPInRange(ipNums[0],ipNums[1],ipNumbers))
+			{
+				return true;
+			}
+		}
+		
+		return false;
+	}
+
+	static bool IsIPInRange(string startIPString, string endIPString, int[] ipNumbers)
+	{
+		int[] startIp = FromStringToIpNumber(startIPString);
+		int[] endIp = FromStringToIpNumber(endIPString);
+		
+		for(int count=0;count<ipNumbers.Length;count++)
+		{
+			if(ipNumbers[count] > endIp[count] || ipNumbers[count] < startIp[count])
+			{
+				return false;
+			}
+		}
+		return true;
+	}
+	
+	static int[] FromStringToIpNumber(string ipAddress)
+	{
+		string[] ipStrings = ipAddress.Split(".".ToCharArray(),System.StringSplitOptions.RemoveEmptyEntries);
+		int[] temp = new int[ipStrings.Length];
+		for(int count=0;count<temp.Length;count++)
+		{
+			// int.Parse throws on any non-numeric part.
+			temp[count] = int.Parse(ipStrings[count]);
+		}
+		return temp;
+	}
+	
+}

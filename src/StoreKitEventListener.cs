@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty listener with no handlers.
+/// </summary>
+public class StoreKitEventListener : MonoBehaviour
+{
+}
