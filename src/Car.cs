@@ -9,6 +9,9 @@ using UnityEngine;
 /// Update, and lap, item and hazard handling from collision and trigger callbacks.
 /// </summary>
 public class Car : MonoBehaviour {
+	public static class AllianceSide {
+		public const int Player = 0;
+	}
 	public Transform warningNotification;
     public Transform carTransform;
 	public Transform carIcon;

@@ -1807,7 +1807,7 @@ public class GameManager : MonoBehaviour {
 				PurchaseDone = true;
 				LastPurchaseAmount = 1000;
 				TransactionLog.AddScrewAction(TransactionAction.InAppPurchaseAndroid,1000);
-				PHPHandler.CommitRealMoneyTransaction(PlayerData.GetAndroidProductsBuyString(transaction));
+				PHPHandler.CommitRealMoneyTransaction(PlayerData.GetAndroidProductsBuyString(transaction), EncryptedPlayerPrefs.GetInt("IsFake"));
 			}
 			else if(transaction.productId == Common.skuIdentifiers[1])
 			{
@@ -1818,14 +1818,14 @@ public class GameManager : MonoBehaviour {
 				// The larger pack and the third product also turn ads off, but IsAdEnabled is only
 				// changed in memory here.
 				IsAdEnabled = false;
-				PHPHandler.CommitRealMoneyTransaction(PlayerData.GetAndroidProductsBuyString(transaction));
+				PHPHandler.CommitRealMoneyTransaction(PlayerData.GetAndroidProductsBuyString(transaction), EncryptedPlayerPrefs.GetInt("IsFake"));
 			}
 			else if(transaction.productId == Common.skuIdentifiers[2])
 			{
 				PurchaseDone = true;
 				LastPurchaseAmount= 0;
 				IsAdEnabled = false;
-				PHPHandler.CommitRealMoneyTransaction(PlayerData.GetAndroidProductsBuyString(transaction));
+				PHPHandler.CommitRealMoneyTransaction(PlayerData.GetAndroidProductsBuyString(transaction), EncryptedPlayerPrefs.GetInt("IsFake"));
 			}else
 			{
 				Debug.LogError("Transaction error: " + transaction.purchaseState);

@@ -1,0 +1,59 @@
+// The start: in Unity the engine loads the opening scene and runs the player loop. Scenes are not written, so
+// this builds the opening scene's objects (Boot.OpeningScene) and runs the engine stand-in's frames, printing
+// what the game logs and, now and then, the text its screen shows.
+using System;
+using System.Linq;
+using UnityEngine;
+
+public static class Program
+{
+	public static int Main(string[] args)
+	{
+		int frames = args.Length > 0 ? int.Parse(args[0]) : 1500;
+		Boot.OpeningScene();
+		for (int done = 0; done < frames; done += 50)
+		{
+			PlayerLoop.RunFrames(Math.Min(50, frames - done), 0.02f);
+			Console.WriteLine("[screen] " + string.Join(" | ", PlayerLoop.ScreenControls.Where(c => !string.IsNullOrEmpty(c.text)).Select(c => c.text).Distinct()));
+		}
+		return 0;
+	}
+}
+
+/// <summary>The opening scene's objects, as the scene file would give them.</summary>
+public static class Boot
+{
+	/// <summary>The camera, the persistent root object with GameManager and its managers, and the title screen.</summary>
+	public static GameManager OpeningScene()
+	{
+		GameObject camera = new GameObject("Main Camera", typeof(Camera));
+		camera.tag = "MainCamera";
+
+		GameObject root = new GameObject("GameManager");
+		root.SetActive(false);
+		root.AddComponent<AudioSource>();
+		GameManager game = root.AddComponent<GameManager>();
+		game.isDebugMode = false;
+		game.skin = new GUISkin();
+		game.descriptionAchievementText = Resources.Load("Data/achievements") as TextAsset;
+		game.vnIPText = Resources.Load("Data/vnip") as TextAsset;
+		root.AddComponent<SoundManager>();
+		root.AddComponent<TankTextureManager>();
+		root.AddComponent<EffectManager>();
+		root.AddComponent<PHPHandler>();
+		root.AddComponent<TransactionLog>();
+		root.AddComponent<AchievementHandler>();
+		root.AddComponent<DebugLogger>();
+		root.SetActive(true);
+
+		GameObject title = new GameObject("TouchScreen");
+		title.SetActive(false);
+		TouchScreen touch = title.AddComponent<TouchScreen>();
+		touch.touchToStart = new GameObject("TouchToStart");
+		touch.touchToStart.transform.parent = title.transform;
+		touch.bgTransform = new GameObject("Background").transform;
+		touch.bgTransform.parent = title.transform;
+		title.SetActive(true);
+		return game;
+	}
+}

@@ -1,0 +1,5 @@
+public enum AISTATE
+{
+	Visible = 0,
+	Simulating = 1
+}

@@ -1,0 +1,4 @@
+public enum ESceneIndex
+{
+	OpeningScreen = 0
+}

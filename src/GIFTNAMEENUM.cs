@@ -1,0 +1,5 @@
+public enum GIFTNAMEENUM
+{
+	Star = 0,
+	TankRun = 1
+}

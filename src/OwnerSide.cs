@@ -1,0 +1,4 @@
+public enum OwnerSide
+{
+	Player = 0
+}
