@@ -11,10 +11,12 @@ public static class Program
 	{
 		int frames = args.Length > 0 ? int.Parse(args[0]) : 1500;
 		Boot.OpeningScene();
-		for (int done = 0; done < frames; done += 50)
+		for (int frame = 1; frame <= frames; frame++)
 		{
-			PlayerLoop.RunFrames(Math.Min(50, frames - done), 0.02f);
-			Console.WriteLine("[screen] " + string.Join(" | ", PlayerLoop.ScreenControls.Where(c => !string.IsNullOrEmpty(c.text)).Select(c => c.text).Distinct()));
+			// Frames are paced in real time, so the downloads the game waits for can arrive.
+			PlayerLoop.RunFrames(1, 0.02f);
+			System.Threading.Thread.Sleep(20);
+			if (frame % 50 == 0) Console.WriteLine("[screen] " + string.Join(" | ", PlayerLoop.ScreenControls.Where(c => !string.IsNullOrEmpty(c.text)).Select(c => c.text).Distinct()));
 		}
 		return 0;
 	}
@@ -23,9 +25,20 @@ public static class Program
 /// <summary>The opening scene's objects, as the scene file would give them.</summary>
 public static class Boot
 {
+	/// <summary>Builds a prefab with the given components and makes Resources.Load(path) find it.</summary>
+	public static GameObject Prefab(string path, params System.Type[] components)
+	{
+		GameObject prefab = new GameObject(path);
+		prefab.SetActive(false);
+		foreach (System.Type t in components) prefab.AddComponent(t);
+		PlayerLoop.RegisterAsset(path, prefab);
+		return prefab;
+	}
+
 	/// <summary>The camera, the persistent root object with GameManager and its managers, and the title screen.</summary>
 	public static GameManager OpeningScene()
 	{
+		Prefab(Common.audioSourcePrefabPath, typeof(AudioSource));
 		GameObject camera = new GameObject("Main Camera", typeof(Camera));
 		camera.tag = "MainCamera";
 
@@ -44,6 +57,7 @@ public static class Boot
 		root.AddComponent<TransactionLog>();
 		root.AddComponent<AchievementHandler>();
 		root.AddComponent<DebugLogger>();
+		root.AddComponent<Logs>();
 		root.SetActive(true);
 
 		GameObject title = new GameObject("TouchScreen");
@@ -51,6 +65,7 @@ public static class Boot
 		TouchScreen touch = title.AddComponent<TouchScreen>();
 		touch.touchToStart = new GameObject("TouchToStart");
 		touch.touchToStart.transform.parent = title.transform;
+		touch.touchToStart.SetActive(false);
 		touch.bgTransform = new GameObject("Background").transform;
 		touch.bgTransform.parent = title.transform;
 		title.SetActive(true);

@@ -16,24 +16,17 @@ namespace UnityEngine
 		/// <summary>Nothing is drawn; a renderer counts as seen while it is enabled and its object is active.</summary>
 		public bool isVisible { get { return enabled && gameObject != null && gameObject.activeInHierarchy; } }
 
-		public Material sharedMaterial
-		{
-			get { return shared.Length > 0 ? shared[0] : null; }
-			set { if (shared.Length == 0) shared = new Material[1]; shared[0] = value; ownsMaterial = false; }
-		}
-
-		/// <summary>As in Unity, reading material gives this renderer its own copy of the shared material
-		/// the first time, so changing it changes no other renderer. A renderer without one gets a blank material.</summary>
+		/// <summary>As in Unity, reading material (or materials) gives this renderer its own copy of the material it
+		/// was given, the first time, so changing it changes no other renderer. A renderer without one gets a blank material.</summary>
 		public Material material
 		{
 			get { OwnMaterials(); return shared[0]; }
-			set { sharedMaterial = value; }
+			set { if (shared.Length == 0) shared = new Material[1]; shared[0] = value; ownsMaterial = false; }
 		}
 
 		public Material[] materials
 		{
 			get { OwnMaterials(); return (Material[])shared.Clone(); }
-			set { shared = value != null ? (Material[])value.Clone() : new Material[0]; ownsMaterial = false; }
 		}
 
 		void OwnMaterials()

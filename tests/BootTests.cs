@@ -1,0 +1,35 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class BootTests
+{
+	[Fact]
+	public void OpeningSceneDownloadsEveryBundleThenStartGameLoadsTheMainMenu()
+	{
+		World.NewInstall(withServer: true);
+		Boot.OpeningScene();
+		GameObject touchToStart = GameObject.Find("TouchScreen").GetComponent<TouchScreen>().touchToStart;
+
+		Assert.True(World.RunUntil(() => TankTextureManager.TotalDownloadedPercent >= 100 && touchToStart.activeSelf, 20000));
+		World.RunUntil(() => TankTextureManager.IsAllTexLoaded, 3000);
+		string received = World.Received();
+		foreach (string bundle in new[] { "tank0x00tex422", "tank0x01tex422", "guitex422", "roaddock422", "roadhagiang422", "map1bgm422", "map6bgm422", "tank0x04tex422" })
+			Assert.Contains("/android" + bundle + ".unity3d", received);
+		Assert.Empty(PlayerLoop.Errors);
+
+		GameObject.Find("TouchScreen").SendMessage("StartGame");
+		Assert.True(World.RunUntil(() => Application.loadedLevel == 1, 500));
+		Assert.NotNull(GameObject.Find("GameManager"));
+	}
+
+	[Fact]
+	public void WithTheServerDownTheDownloadSwitchesHostAndWaits()
+	{
+		World.NewInstall(withServer: false);
+		Boot.OpeningScene();
+		World.Run(600);
+		Assert.True(TankTextureManager.TotalDownloadedPercent < 25);
+		Assert.DoesNotContain(PlayerLoop.ScreenControls, c => c.text == "Touch to start");
+	}
+}
