@@ -17,8 +17,6 @@ namespace UnityEngine
 
 		public virtual string name { get { return objectName; } set { objectName = value; } }
 
-		public int GetInstanceID() { return instanceId; }
-
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 		public override bool Equals(object other) { return other is Object o ? this == o : other == null && destroyed; }
 		public override int GetHashCode() { return instanceId; }
@@ -142,12 +140,6 @@ namespace UnityEngine
 				if (!c.destroyed && type.IsInstanceOfType(c)) return c;
 			return null;
 		}
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in components)
-				if (!c.destroyed && c.GetType().Name == type) return c;
-			return null;
-		}
 		public T[] GetComponents<T>() where T : class
 		{
 			return components.Where(c => !c.destroyed).OfType<T>().ToArray();
@@ -166,10 +158,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : class
 		{
 			return SelfAndDescendants(includeInactive).SelectMany(go => go.GetComponents<T>()).ToArray();
-		}
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-		{
-			return SelfAndDescendants(includeInactive).SelectMany(go => go.components.Where(c => !c.destroyed && type.IsInstanceOfType(c))).ToArray();
 		}
 
 		internal IEnumerable<GameObject> SelfAndDescendants(bool includeInactive)
@@ -196,7 +184,6 @@ namespace UnityEngine
 			}
 			return Scene.Live().FirstOrDefault(o => o.activeInHierarchy && o.name == name);
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 		public static GameObject FindGameObjectWithTag(string tag)
 		{
 			return Scene.Live().FirstOrDefault(o => o.activeInHierarchy && o.tag == tag);
@@ -205,23 +192,17 @@ namespace UnityEngine
 		{
 			return Scene.Live().Where(o => o.activeInHierarchy && o.tag == tag).ToArray();
 		}
-		public bool CompareTag(string t) { return tag == t; }
-
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			if (!EngineMessages.Send(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object value) { BroadcastMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
+		public void BroadcastMessage(string methodName, SendMessageOptions options)
 		{
 			bool any = false;
-			foreach (GameObject go in SelfAndDescendants(false).ToList()) any |= EngineMessages.Send(go, methodName, value);
+			foreach (GameObject go in SelfAndDescendants(false).ToList()) any |= EngineMessages.Send(go, methodName, null);
 			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
 		}
 
@@ -262,21 +243,12 @@ namespace UnityEngine
 
 		public T GetComponent<T>() where T : class { return owner.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return owner.GetComponent(type); }
-		public Component GetComponent(string type) { return owner.GetComponent(type); }
 		public T[] GetComponents<T>() where T : class { return owner.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() where T : class { return owner.GetComponentInChildren<T>(); }
-		public Component GetComponentInChildren(Type type) { return owner.GetComponentInChildren(type); }
 		public T[] GetComponentsInChildren<T>() where T : class { return owner.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : class { return owner.GetComponentsInChildren<T>(includeInactive); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return owner.GetComponentsInChildren(type, includeInactive); }
 
-		public void SendMessage(string methodName) { owner.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { owner.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, SendMessageOptions options) { owner.SendMessage(methodName, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { owner.SendMessage(methodName, value, options); }
-		public void BroadcastMessage(string methodName) { owner.BroadcastMessage(methodName); }
-		public void BroadcastMessage(string methodName, object value) { owner.BroadcastMessage(methodName, value); }
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options) { owner.BroadcastMessage(methodName, value, options); }
 
 		public Renderer renderer { get { return owner.renderer; } }
 		public AudioSource audio { get { return owner.audio; } }
@@ -315,8 +287,6 @@ namespace UnityEngine
 		internal void SetEnabledSilently(bool value) { enabledValue = value; }
 	}
 
-	public enum Space { World = 0, Self = 1 }
-
 	/// <summary>Position, rotation and scale of a GameObject, in a parent/child hierarchy.</summary>
 	public class Transform : Component, IEnumerable
 	{
@@ -343,15 +313,12 @@ namespace UnityEngine
 				if (wasActive != nowActive) Lifecycle.ActiveChanged(gameObject, nowActive);
 			}
 		}
-		public void SetParent(Transform p) { parent = p; }
 
 		public Transform root { get { Transform t = this; while (t.parentValue != null) t = t.parentValue; return t; } }
 		public int childCount { get { return children.Count; } }
 		public int GetChildCount() { return children.Count; }
 		public Transform GetChild(int index) { return children[index]; }
 		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
-		public void DetachChildren() { foreach (Transform c in children.ToList()) c.parent = null; }
-		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentValue) if (t == p) return true; return false; }
 
 		/// <summary>Finds a child by name, or by a path of names separated by '/'.</summary>
 		public Transform Find(string name)
@@ -388,40 +355,18 @@ namespace UnityEngine
 		public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.FromToRotation(Vector3.right, value); } }
 
 		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
-		public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
 			Vector3 s = lossyScale;
 			Vector3 local = Quaternion.Inverse(rotation) * (p - position);
 			return new Vector3(s.x == 0 ? 0 : local.x / s.x, s.y == 0 ? 0 : local.y / s.y, s.z == 0 ? 0 : local.z / s.z);
 		}
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
-		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-		public void Translate(Vector3 translation, Space relativeTo)
-		{
-			position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
-		}
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
-		public void Translate(Vector3 translation, Transform relativeTo)
-		{
-			position += relativeTo != null ? relativeTo.TransformDirection(translation) : translation;
-		}
-		public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
-		public void Rotate(Vector3 eulers, Space relativeTo)
-		{
-			Quaternion q = Quaternion.Euler(eulers);
-			if (relativeTo == Space.Self) localRotation = localRotation * q;
-			else rotation = q * rotation;
-		}
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
-		public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
-		public void Rotate(Vector3 axis, float angle, Space relativeTo)
-		{
-			if (relativeTo == Space.Self) localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
-			else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-		}
+		/// <summary>Moves along the transform's own axes.</summary>
+		public void Translate(Vector3 translation) { position += rotation * translation; }
+		/// <summary>Rotates by Euler angles about the transform's own axes.</summary>
+		public void Rotate(float x, float y, float z) { localRotation = localRotation * Quaternion.Euler(new Vector3(x, y, z)); }
 		public void RotateAround(Vector3 point, Vector3 axis, float angle)
 		{
 			Quaternion q = Quaternion.AngleAxis(angle, axis);
@@ -438,13 +383,11 @@ namespace UnityEngine
 		{
 			localRotation = localRotation * Quaternion.AngleAxis(angle * Mathf.Rad2Deg, axis);
 		}
-		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-		public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
-		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
-		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
+		public void LookAt(Transform target) { LookAt(target.position); }
+		public void LookAt(Vector3 worldPosition)
 		{
 			Vector3 d = worldPosition - position;
-			if (d != Vector3.zero) rotation = Quaternion.LookRotation(d, worldUp);
+			if (d != Vector3.zero) rotation = Quaternion.LookRotation(d, Vector3.up);
 		}
 	}
 

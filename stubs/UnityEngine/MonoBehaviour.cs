@@ -28,8 +28,6 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour owner;
-		internal string methodName;
-		internal IEnumerator root;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal object waitingFor;
 		internal float resumeAt;
@@ -42,39 +40,16 @@ namespace UnityEngine
 	{
 		internal bool awoken, started;
 		internal readonly List<Coroutine> coroutines = new List<Coroutine>();
-		public bool useGUILayout = true;
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
-			var c = new Coroutine { owner = this, root = routine };
+			var c = new Coroutine { owner = this };
 			c.stack.Push(routine);
 			coroutines.Add(c);
 			PlayerLoop.Step(c);
 			return c;
 		}
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-		public Coroutine StartCoroutine(string methodName, object value)
-		{
-			MethodInfo m = EngineMessages.Find(GetType(), methodName).FirstOrDefault();
-			if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-			var routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : new object[0]);
-			Coroutine c = StartCoroutine(routine);
-			c.methodName = methodName;
-			return c;
-		}
-		public void StopCoroutine(string methodName) { foreach (Coroutine c in coroutines.Where(c => c.methodName == methodName).ToList()) Stop(c); }
-		public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in coroutines.Where(c => c.root == routine).ToList()) Stop(c); }
-		public void StopCoroutine(Coroutine routine) { if (routine != null) Stop(routine); }
-		public void StopAllCoroutines() { foreach (Coroutine c in coroutines.ToList()) Stop(c); }
-		void Stop(Coroutine c) { c.done = true; coroutines.Remove(c); }
-
-		public void Invoke(string methodName, float time) { PlayerLoop.AddInvoke(this, methodName, time, -1f); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { PlayerLoop.AddInvoke(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { PlayerLoop.CancelInvokes(this, null); }
-		public void CancelInvoke(string methodName) { PlayerLoop.CancelInvokes(this, methodName); }
-		public bool IsInvoking(string methodName) { return PlayerLoop.IsInvoking(this, methodName); }
-
-		public static void print(object message) { Debug.Log(message); }
+		internal void StopAllCoroutines() { foreach (Coroutine c in coroutines.ToList()) { c.done = true; coroutines.Remove(c); } }
 	}
 
 	/// <summary>Runs Awake, OnEnable, OnDisable and OnDestroy as objects come and go.</summary>
@@ -133,7 +108,6 @@ namespace UnityEngine
 			if (mb.awoken && mb.enabled && mb.gameObject.activeInHierarchy) EngineMessages.Call(mb, "OnDisable", null);
 			if (mb.awoken) EngineMessages.Call(mb, "OnDestroy", null);
 			mb.StopAllCoroutines();
-			PlayerLoop.CancelInvokes(mb, null);
 		}
 	}
 
@@ -143,8 +117,6 @@ namespace UnityEngine
 	/// </summary>
 	public static class PlayerLoop
 	{
-		class Invocation { public MonoBehaviour target; public string method; public float at; public float rate; }
-		static readonly List<Invocation> invokes = new List<Invocation>();
 		static readonly List<(Object obj, float at)> destroys = new List<(Object, float)>();
 		static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
 		static int pendingLevel = -1;
@@ -176,7 +148,6 @@ namespace UnityEngine
 		public static void Restart()
 		{
 			foreach (GameObject go in Scene.Live().Where(o => o.transform.parent == null).ToList()) go.DestroyNow();
-			invokes.Clear();
 			destroys.Clear();
 			assets.Clear();
 			Errors.Clear();
@@ -230,7 +201,6 @@ namespace UnityEngine
 			}
 			Broadcast("Update", mb => mb.started);
 			ResumeCoroutines(y => !(y is WaitForEndOfFrame) && !(y is WaitForFixedUpdate));
-			RunInvokes();
 			Broadcast("LateUpdate", mb => mb.started);
 			IMGUI.BeginFrame();
 			Broadcast("OnGUI", mb => mb.started);
@@ -288,28 +258,6 @@ namespace UnityEngine
 			}
 			c.done = true;
 			c.owner.coroutines.Remove(c);
-		}
-
-		internal static void AddInvoke(MonoBehaviour mb, string method, float time, float rate)
-		{
-			invokes.Add(new Invocation { target = mb, method = method, at = Time.time + time, rate = rate });
-		}
-		internal static void CancelInvokes(MonoBehaviour mb, string method)
-		{
-			invokes.RemoveAll(i => i.target == mb && (method == null || i.method == method));
-		}
-		internal static bool IsInvoking(MonoBehaviour mb, string method)
-		{
-			return invokes.Any(i => i.target == mb && i.method == method);
-		}
-		static void RunInvokes()
-		{
-			foreach (Invocation i in invokes.Where(i => i.at <= Time.time).ToList())
-			{
-				if (i.rate > 0f) i.at += i.rate; else invokes.Remove(i);
-				if (i.target == null) { invokes.Remove(i); continue; }
-				if (i.target.enabled && i.target.gameObject.activeInHierarchy) EngineMessages.Call(i.target, i.method, null);
-			}
 		}
 
 		internal static void ScheduleDestroy(Object obj, float t)
