@@ -58,6 +58,7 @@ public static class Boot
 		root.AddComponent<AchievementHandler>();
 		root.AddComponent<DebugLogger>();
 		root.AddComponent<Logs>();
+		root.AddComponent<FacebookManager>();
 		root.SetActive(true);
 
 		GameObject title = new GameObject("TouchScreen");

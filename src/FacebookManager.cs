@@ -77,6 +77,7 @@ public class FacebookManager : MonoBehaviour
     void Awake()
     {
         staticScript = this;
+        FB.Init(SetInit, OnHideUnity);
     }
 
     void Start()

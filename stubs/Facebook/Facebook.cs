@@ -29,6 +29,8 @@ namespace Facebook.MiniJSON
 }
 
 public delegate void FacebookDelegate(FBResult result);
+public delegate void InitDelegate();
+public delegate void HideUnityDelegate(bool isUnityShown);
 
 /// <summary>The answer to a Facebook call: the response text, an error message, or a downloaded picture.</summary>
 public class FBResult
@@ -46,7 +48,8 @@ public class FBResult
 }
 
 /// <summary>
-/// The SDK's entry point. No Facebook account exists here: Login reports not logged in unless a
+/// The SDK's entry point. Nothing works before Init has called back: Login is refused and no one is
+/// logged in. No Facebook account exists here: Login reports not logged in unless a
 /// test's own call (TestSignIn) signed a user in. The Graph calls answer from an in-memory store of
 /// the users a test made and the scores posted to it. Callbacks arrive on a later frame, as from
 /// the real SDK.
@@ -69,10 +72,11 @@ public static class FB
 	static readonly Dictionary<string, long> scores = new Dictionary<string, long>();
 	static string userId = string.Empty;
 	static string accessToken = string.Empty;
+	static bool initialized;
 
 	public static bool IsLoggedIn
 	{
-		get { return !string.IsNullOrEmpty(userId); }
+		get { return initialized && !string.IsNullOrEmpty(userId); }
 	}
 
 	public static string UserId
@@ -91,10 +95,31 @@ public static class FB
 		get { return "YOUR_FACEBOOK_APP_ID"; }
 	}
 
+	/// <summary>
+	/// Sets the SDK up and calls onInitComplete on a later frame; a session signed in before
+	/// (TestSignIn) is then resumed. No SDK dialog covers the game here, so onHideUnity is never called.
+	/// </summary>
+	public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity = null)
+	{
+		PluginCallbacks.Post(() =>
+		{
+			initialized = true;
+			if (onInitComplete != null)
+			{
+				onInitComplete();
+			}
+		});
+	}
+
 	public static void Login(string scope, FacebookDelegate callback = null)
 	{
 		FBResult result;
-		if (IsLoggedIn)
+		if (!initialized)
+		{
+			Debug.LogError("FB.Login: FB.Init() has not been called");
+			result = new FBResult(string.Empty, "FB.Init() has not been called");
+		}
+		else if (IsLoggedIn)
 		{
 			result = new FBResult(JsonValues.Write(new Dictionary<string, object>
 			{
@@ -151,9 +176,10 @@ public static class FB
 		accessToken = "token-" + Guid.NewGuid().ToString("N");
 	}
 
-	/// <summary>Test-only: signs out and empties the store.</summary>
+	/// <summary>Test-only: as at a program start: not initialised, signed out, the store empty.</summary>
 	public static void TestReset()
 	{
+		initialized = false;
 		userId = string.Empty;
 		accessToken = string.Empty;
 		users.Clear();

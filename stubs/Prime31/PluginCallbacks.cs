@@ -61,7 +61,7 @@ internal static class PluginCallbacks
 			}
 			catch (Exception e)
 			{
-				Debug.LogError(e.ToString());
+				PlayerLoop.Report(e);
 			}
 		}
 	}
