@@ -14,6 +14,7 @@ public class PHPHandler : MonoBehaviour {
 	void Start() {
 		string oldLogs = PlayerPrefs.GetString("recommitlogs");
 		if (!string.IsNullOrEmpty(oldLogs)) {
+			PlayerPrefs.DeleteKey("recommitlogs");
 			CommitAllLogs(oldLogs);
 		}
 	}

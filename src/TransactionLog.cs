@@ -18,6 +18,11 @@ public class TransactionLog : MonoBehaviour
         staticScript = this;
     }
 
+    private void Start()
+    {
+        StartLogging();
+    }
+
     public static void StartLogging()
     {
         
