@@ -25,6 +25,14 @@ public static class Program
 /// <summary>The opening scene's objects, as the scene file would give them.</summary>
 public static class Boot
 {
+	/// <summary>Blank placeholders for the art the inspector gives a texture array.</summary>
+	static Texture[] Blank(int count)
+	{
+		Texture[] textures = new Texture[count];
+		for (int i = 0; i < count; i++) textures[i] = new Texture2D(1, 1);
+		return textures;
+	}
+
 	/// <summary>Builds a prefab with the given components and makes Resources.Load(path) find it.</summary>
 	public static GameObject Prefab(string path, params System.Type[] components)
 	{
@@ -47,6 +55,8 @@ public static class Boot
 		root.AddComponent<AudioSource>();
 		GameManager game = root.AddComponent<GameManager>();
 		game.isDebugMode = false;
+		// The build's version: androidSubVersion "1.4.2" (the script's 102 turns off what came after it, such as achievements).
+		game.currentVersion = 142;
 		game.skin = new GUISkin();
 		game.descriptionAchievementText = Resources.Load("Data/achievements") as TextAsset;
 		game.vnIPText = Resources.Load("Data/vnip") as TextAsset;
@@ -55,7 +65,10 @@ public static class Boot
 		root.AddComponent<EffectManager>();
 		root.AddComponent<PHPHandler>();
 		root.AddComponent<TransactionLog>();
-		root.AddComponent<AchievementHandler>();
+		AchievementHandler achievements = root.AddComponent<AchievementHandler>();
+		achievements.achievementBGs = Blank(3);
+		achievements.medalsAchievementTex = Blank(3);
+		achievements.typeRewardAchievementText = Blank(2);
 		root.AddComponent<DebugLogger>();
 		root.AddComponent<Logs>();
 		root.AddComponent<FacebookManager>();

@@ -454,6 +454,21 @@ public class AchievementHandler : MonoBehaviour
 		case AchievementIDEnum.GRAND_PRIX_PERFECT_WIN:
 				GameManager.Screws+=500;
 		break;
+		// The amounts its popup announces for the upgrade tier.
+		case AchievementIDEnum.BUY_EACH_UPGRADE:
+			if(achievValue == 4)
+			{
+				GameManager.Screws += 400;
+			}
+			else if(achievValue == 1)
+			{
+				GameManager.Screws += 200;
+			}
+			else if(achievValue == 2)
+			{
+				GameManager.Screws += 100;
+			}
+		break;
 		case AchievementIDEnum.WIN_ALL_MAP:
 			GameManager.Gold+=1000;
 			GameManager.ForCheckGold += 1000;

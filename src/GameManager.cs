@@ -994,6 +994,14 @@ public class GameManager : MonoBehaviour {
 		StarNumberForMaps = new int[8];
 		WasViewTutorial = false;
 		DistanceCoverIndex = 0;
+		DodgeDropTime = 0;
+		NormalKillTime = 0;
+		DropKillTime = 0;
+		HomingKillTime = 0;
+		GlobalKillTime = 0;
+		GunKillTime = 0;
+		WinnerCarsInfo.Clear();
+		CurrentWeaponForTanks = new int[Common.tankNames.Length];
 	}
 	
 	/// <summary>
@@ -1387,6 +1395,8 @@ public class GameManager : MonoBehaviour {
 		if(CurrentMapID>=0){
 			if(Network.isClient){
 				NetworkControllerManager.LoadedInGame();
+				// The host's game model arrives before its network controller, so it exists here.
+				NetworkControllerManager.CreatedGameModel();
 			}
 			if(Network.peerType==NetworkPeerType.Disconnected)
 			{
@@ -1815,8 +1825,8 @@ public class GameManager : MonoBehaviour {
 				PurchaseDone = true;
 				LastPurchaseAmount = 5000;
 				TransactionLog.AddScrewAction(TransactionAction.InAppPurchaseAndroid,5000);
-				// The larger pack and the third product also turn ads off, but IsAdEnabled is only
-				// changed in memory here.
+				// The larger pack and the third product also turn ads off; the SaveProfile below
+				// keeps that as "AdDisabled".
 				IsAdEnabled = false;
 				PHPHandler.CommitRealMoneyTransaction(PlayerData.GetAndroidProductsBuyString(transaction), EncryptedPlayerPrefs.GetInt("IsFake"));
 			}

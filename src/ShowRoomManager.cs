@@ -949,11 +949,10 @@ public class ShowRoomManager : MonoBehaviour
                 }
             }
         }
-        // The "already done" check is keyed by the upgrade tier, while the grant is keyed by the
-        // tank number; these are different values.
+        // Checked and granted by the upgrade tier, which the popup and the reward read.
         if (_temp && !AchievementHandler.HasAchievementDone(AchievementIDEnum.BUY_EACH_UPGRADE, _tankUpdateNumber, 0))
         {
-            AchievementHandler.AddAchivement(AchievementIDEnum.BUY_EACH_UPGRADE, _tankNumber, 0);
+            AchievementHandler.AddAchivement(AchievementIDEnum.BUY_EACH_UPGRADE, _tankUpdateNumber, 0);
         }
     }
 
@@ -1236,7 +1235,7 @@ public class ShowRoomManager : MonoBehaviour
 
     void RequestProductData()
     {
-
+        GoogleIAB.queryInventory(Common.skuIdentifiers);
     }
 
     /// <summary>

@@ -29,11 +29,33 @@ public static class World
 		if (withServer) StartServer(fresh: true); else StopServer();
 	}
 
-	/// <summary>A restart of the program: every object is gone, PlayerPrefs stay on disk.</summary>
+	/// <summary>A restart of the program: every object is gone, the game's statics are back to their start values, PlayerPrefs stay on disk.</summary>
 	public static void Restart()
 	{
 		PlayerLoop.Restart();
 		PlayerLoop.LevelLoaded = null;
+		foreach (var (field, value) in startStatics) field.SetValue(null, Copy(value));
+	}
+
+	// The game's static fields as a new process starts with them (taken once, before any test runs the game).
+	static readonly (System.Reflection.FieldInfo field, object value)[] startStatics = TakeStartStatics();
+
+	static (System.Reflection.FieldInfo, object)[] TakeStartStatics()
+	{
+		var flags = System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly;
+		Type[] types = typeof(GameManager).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters).ToArray();
+		foreach (Type t in types) System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+		return types.SelectMany(t => t.GetFields(flags))
+			.Where(f => !f.IsLiteral && !f.IsInitOnly && !f.Name.Contains("<"))
+			.Select(f => (f, Copy(f.GetValue(null)))).ToArray();
+	}
+
+	static object Copy(object value)
+	{
+		if (value is Array a) return a.Clone();
+		if (value is System.Collections.IList list && value.GetType().IsGenericType) return Activator.CreateInstance(value.GetType(), list);
+		if (value is System.Collections.IDictionary d && value.GetType().IsGenericType) return Activator.CreateInstance(value.GetType(), d);
+		return value;
 	}
 
 	/// <summary>Runs frames of 0.02 s until the condition holds; false if it never does within maxFrames.</summary>

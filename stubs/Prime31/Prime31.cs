@@ -51,6 +51,12 @@ public static class GoogleIAB
 			PluginCallbacks.Post(() => GoogleIABManager.RaiseQueryInventoryFailed("Billing service is not set up; call init first"));
 			return;
 		}
+		// The store lists its products over the network: with the device off line the query fails.
+		if (Application.internetReachability == NetworkReachability.NotReachable)
+		{
+			PluginCallbacks.Post(() => GoogleIABManager.RaiseQueryInventoryFailed("Error refreshing inventory (querying prices of items): no connection"));
+			return;
+		}
 		List<GooglePurchase> purchases = new List<GooglePurchase>(owned);
 		List<GoogleSkuInfo> skuInfos = new List<GoogleSkuInfo>();
 		int rank = 0;

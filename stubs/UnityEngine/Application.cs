@@ -20,10 +20,8 @@ namespace UnityEngine
 		}
 		public static int targetFrameRate = -1;
 		public static int loadedLevel { get; internal set; }
-		public static NetworkReachability internetReachability
-		{
-			get { return NetworkReachability.ReachableViaLocalAreaNetwork; }
-		}
+		/// <summary>The device's network; default on a local network. (Settable: the host's part, the device going off or on line.)</summary>
+		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 		/// <summary>Destroys the objects not kept by DontDestroyOnLoad and sets loadedLevel (scenes are not written).</summary>
 		public static void LoadLevel(int index) { PlayerLoop.LoadLevel(index); }
 		public static AsyncOperation LoadLevelAsync(int index) { return PlayerLoop.LoadLevel(index); }

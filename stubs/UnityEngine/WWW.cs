@@ -19,10 +19,14 @@ namespace UnityEngine
 
 		static readonly HttpClient client = new HttpClient(new HttpClientHandler { UseProxy = false, AllowAutoRedirect = false });
 
-		// Bundles fetched through LoadFromCacheOrDownload, by url, with the version they were fetched for.
+		// Bundles fetched through LoadFromCacheOrDownload, by install (the PlayerPrefs folder) and url, with the
+		// version they were fetched for.
 		static readonly Dictionary<string, KeyValuePair<int, byte[]>> bundleCache = new Dictionary<string, KeyValuePair<int, byte[]>>();
 
 		readonly string requestUrl;
+		// The install the request was made for: a download still running when the program restarts is not
+		// cached for the next install.
+		readonly string cacheKey;
 		readonly CancellationTokenSource cancel = new CancellationTokenSource();
 		volatile bool done;
 		volatile string failure;
@@ -37,6 +41,7 @@ namespace UnityEngine
 		WWW(string url, byte[] postData, Dictionary<string, string> headers, int cacheVersion)
 		{
 			requestUrl = url;
+			cacheKey = CacheKey(url);
 			string target;
 			string offline = MapUrl(url, out target);
 			if (offline != null)
@@ -98,7 +103,7 @@ namespace UnityEngine
 						byte[] bytes = body.ToArray();
 						if (cacheVersion >= 0)
 							lock (bundleCache)
-								bundleCache[requestUrl] = new KeyValuePair<int, byte[]>(cacheVersion, bytes);
+								bundleCache[cacheKey] = new KeyValuePair<int, byte[]>(cacheVersion, bytes);
 						Finish(bytes, null);
 					}
 				}
@@ -120,12 +125,14 @@ namespace UnityEngine
 			done = true;
 		}
 
+		static string CacheKey(string url) { return Environment.GetEnvironmentVariable("STANDIN_PREFS_DIR") + "|" + url; }
+
 		public static WWW LoadFromCacheOrDownload(string url, int version)
 		{
 			lock (bundleCache)
 			{
 				KeyValuePair<int, byte[]> cached;
-				if (bundleCache.TryGetValue(url, out cached) && cached.Key == version)
+				if (bundleCache.TryGetValue(CacheKey(url), out cached) && cached.Key == version)
 				{
 					WWW hit = new WWW(url, cached.Value);
 					return hit;

@@ -1,0 +1,125 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class AchievementTests
+{
+	[Fact]
+	public void KillRecordAndUpgradeTierRaiseTheirAchievementsOncePaidAndKeptThroughARestart()
+	{
+		World.NewInstall(withServer: false);
+		GameManager game = StartGame();
+		game.CreateNewProfile("Tester");
+		// Tier 1 owned on tanks 1-4, and the gold for tank 5's.
+		for (int tank = 1; tank <= 4; tank++) GameManager.UnlockWeapon(tank, 1);
+		GameManager.Gold = GameManager.ForCheckGold = Common.UnlockPricesGold[4][1];
+		int screws = GameManager.Screws;
+
+		// A race: the presentation, which makes its model, the player's tank and two rivals at their last hit points.
+		// Awake only: this race has no track to place tanks on and no HUD.
+		Boot.Prefab(Common.gameModelPrefab, typeof(GameModel)).GetComponent<GameModel>().enabled = false;
+		GameObject presentation = new GameObject("GamePresentation");
+		presentation.SetActive(false);
+		presentation.AddComponent<GamePresentation>().enabled = false;
+		presentation.SetActive(true);
+		Car player = Tank("Player", 0);
+		GameModel.PlayerCar = player;
+		Car rival1 = Tank("Rival1", 1), rival2 = Tank("Rival2", 2);
+
+		// The player's mine hits a rival: the hit goes to the shooter as BaseAmmunition.HitTarget sends it.
+		player.OnTargetHit(rival1, 10, Mine(player));
+		Assert.True(rival1.IsDying);
+		Assert.True(World.RunUntil(() => World.ScreenTexts().Contains("Achievement Unlocked: Drop Novice. Reward: 20 screw"), 10));
+		Assert.Contains("+20 Screws", Object.FindObjectsOfType(typeof(TextMesh)).Cast<TextMesh>().Select(t => t.text));
+		Assert.Equal(screws + 20, GameManager.Screws);
+		Assert.True(AchievementHandler.HasAchievementDone(AchievementIDEnum.DESTROY_BY_DROP, 1, 0));
+
+		// A second kill by a mine pays nothing more once the popup is gone.
+		World.Run(250);
+		player.OnTargetHit(rival2, 10, Mine(player));
+		Assert.True(rival2.IsDying);
+		World.Run(250);
+		Assert.Equal(screws + 20, GameManager.Screws);
+		Assert.DoesNotContain(World.ScreenTexts(), t => t.StartsWith("Achievement Unlocked"));
+
+		// The player wins map 2 in 100 s, as Car.FinishMatch reports it: under the 120 s record.
+		GameManager.CurrentMapID = 1;
+		PlayerData.UpdateMinTime(GameManager.CurrentMapID, 100);
+		Assert.True(World.RunUntil(() => World.ScreenTexts().Contains("Achievement Unlocked: Record Breaker II. Reward: 20 screw: " + Common.mapNames[1]), 10));
+		Assert.True(AchievementHandler.HasAchievementDone(AchievementIDEnum.FIXED_RECORD, 120, 1));
+		Assert.False(AchievementHandler.HasAchievementDone(AchievementIDEnum.FIXED_RECORD, 120, 0));
+		World.Run(600);
+		int screwsWon = GameManager.Screws;
+		Assert.Equal(screws + 40, screwsWon);
+		Assert.Empty(PlayerLoop.Errors);
+
+		// A restart, then Continue with the saved profile: the showroom opens with both achievements done.
+		World.Restart();
+		StartGame();
+		GameObject menu = MenuScene.Open();
+		PlayerLoop.LevelLoaded = level => { if (level == 2) ShowroomScene.Build(); };
+		MenuScene.Press(menu, "ClickContinue");
+		MenuScene.Press(menu, "LoadContinue");
+		Assert.True(World.RunUntil(() => Application.loadedLevel == 2 && !GameManager.IsLoadingLevel, 200));
+		Assert.Equal("Tester", GameManager.ProfileID);
+		Assert.Equal(screwsWon, GameManager.Screws);
+		Assert.True(AchievementHandler.HasAchievementDone(AchievementIDEnum.DESTROY_BY_DROP, 1, 0));
+		Assert.True(AchievementHandler.HasAchievementDone(AchievementIDEnum.FIXED_RECORD, 120, 1));
+
+		// Tanks 1-4 own model 1; buying tank 5's completes the tier: BUY_EACH_UPGRADE for tier 1, paid once.
+		ShowroomScene.Showroom.SendMessage("OnUpgradeClick", ShowroomScene.UpgradeButtons[1]);
+		World.Run(1);
+		World.Press(Common.UnlockPricesGold[4][1].ToString());
+		Assert.True(GameManager.IsTankUnlocked(5, 1));
+		Assert.True(World.RunUntil(() => World.ScreenTexts().Contains("Achievement Unlocked: 2nd Generation. Reward: 200 screw"), 10));
+		Assert.True(AchievementHandler.HasAchievementDone(AchievementIDEnum.BUY_EACH_UPGRADE, 1, 0));
+		Assert.False(AchievementHandler.HasAchievementDone(AchievementIDEnum.BUY_EACH_UPGRADE, 2, 0));
+		World.Run(250);
+		Assert.Equal(screwsWon + 200, GameManager.Screws);
+
+		// The showroom's achievement list: map 2's record row shows the time reached, map 1's still the target.
+		Input.Press(new Vector2(Screen.width / 2f, Screen.height - 5f));
+		World.Run(60);
+		string[] texts = World.ScreenTexts();
+		Assert.Contains("Finish a race on " + Common.mapNames[1] + " in 120 seconds or less.", texts);
+		Assert.Contains("Finish a race on " + Common.mapNames[0] + " in 90 seconds or less.", texts);
+		Assert.Empty(PlayerLoop.Errors);
+	}
+
+	/// <summary>The opening scene, with what its inspector gives the achievement popup and the reward effect.</summary>
+	static GameManager StartGame()
+	{
+		Boot.Prefab(Common.pickupGoldPrefab, typeof(TextMesh));
+		Boot.Prefab(Common.hitByCannonBallPrefab);
+		GameManager game = Boot.OpeningScene();
+		World.Run(2);
+		return game;
+	}
+
+	/// <summary>A tank object of the race, not driven: only what a hit reads.</summary>
+	static Car Tank(string name, int side)
+	{
+		GameObject obj = new GameObject(name);
+		obj.SetActive(false);
+		Car car = obj.AddComponent<Car>();
+		car.carTransform = obj.transform;
+		car.carRenderers = new Renderer[0];
+		car.carNumber = 1;
+		car.ownerSide = side;
+		car.carName = name;
+		car.CurrentHealth = 5;
+		return car;
+	}
+
+	/// <summary>A land mine the player dropped.</summary>
+	static GameObject Mine(Car shooter)
+	{
+		GameObject obj = new GameObject("BigLandMine");
+		obj.SetActive(false);
+		LandMine mine = obj.AddComponent<LandMine>();
+		mine.Shooter = shooter;
+		mine.DamageAmount = 10;
+		mine.TypeAmmunition = BaseAmmunition.TypeAmmo.Drop;
+		return obj;
+	}
+}

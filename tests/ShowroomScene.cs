@@ -1,0 +1,118 @@
+using UnityEngine;
+
+/// <summary>
+/// The showroom scene (build index 2) as its scene file would give it: the camera, the ShowRoomManager object
+/// (with the swipe reader InputChooseManager), the pedestal with the five tanks and their models, the lock and
+/// loading overlays, the stat bars and labels, and the NGUI buttons of the models (UnlockUpgradeButton), which
+/// send OnUpgradeClick with themselves to the ShowRoomManager object.
+/// </summary>
+public static class ShowroomScene
+{
+	/// <summary>The object carrying ShowRoomManager: the scene's NGUI buttons send their messages to it.</summary>
+	public static GameObject Showroom;
+	/// <summary>The model buttons, by model index (UnlockUpgradeButton reads the index after the 11-letter name prefix).</summary>
+	public static GameObject[] UpgradeButtons;
+
+	public static ShowRoomManager Build()
+	{
+		// The player of the scene's one-shot sounds (button clicks, the pedestal's turn).
+		Boot.Prefab("Prefabs/AudioSourceOneShot", typeof(AudioSource));
+		GameObject camera = new GameObject("Main Camera", typeof(Camera));
+		camera.tag = "MainCamera";
+
+		Showroom = new GameObject("ShowRoomManager");
+		Showroom.SetActive(false);
+		ShowRoomManager showroom = Showroom.AddComponent<ShowRoomManager>();
+		InputChooseManager input = Showroom.AddComponent<InputChooseManager>();
+		input._viewCamera = camera.GetComponent<Camera>();
+		showroom.inputManager = input;
+
+		showroom.pedestal = Child(Showroom, "Pedestal").transform;
+		showroom.listCar = new Transform[5];
+		for (int tank = 1; tank <= 5; tank++)
+		{
+			GameObject car = Child(showroom.pedestal.gameObject, "Tank" + tank);
+			CarShowRoom carShowRoom = car.AddComponent<CarShowRoom>();
+			carShowRoom.transformerUpgrades = new int[0];
+			carShowRoom.upgrades = new Transform[Common.MaxUpgradeNumber(tank)];
+			for (int model = 0; model < carShowRoom.upgrades.Length; model++)
+			{
+				GameObject body = Child(car, "Model" + model);
+				Child(body, "Body").AddComponent<Renderer>();
+				body.SetActive(false);
+				carShowRoom.upgrades[model] = body.transform;
+			}
+			showroom.listCar[tank - 1] = car.transform;
+		}
+		GameObject blockBox = Child(Showroom, "BlockBox");
+		blockBox.AddComponent<BoxCollider>().enabled = false;
+		showroom.blockBoxTransform = blockBox.transform;
+		showroom.LockTank = Child(Showroom, "LockTank");
+		showroom.loadingImageObj = Child(Showroom, "LoadingImage");
+
+		showroom.bgTransform = Child(Showroom, "Background").transform;
+		showroom.bgLeft = Child(showroom.bgTransform.gameObject, "BGLeft").AddComponent<Renderer>();
+		showroom.bgRight = Child(showroom.bgTransform.gameObject, "BGRight").AddComponent<Renderer>();
+		GameObject buttons = Child(Showroom, "Buttons");
+		showroom.buttonsTransform = buttons.transform;
+		showroom.showSkillBtnTransform = Child(buttons, "ShowSkillButton").transform;
+		showroom.nextButtonText = Child(buttons, "NextLabel").AddComponent<UILabel>();
+		showroom.backButtonText = Child(buttons, "BackLabel").AddComponent<UILabel>();
+		showroom.lbMoney = Child(buttons, "TankName").AddComponent<UILabel>();
+		showroom.barHealth = Child(buttons, "BarHealth").AddComponent<UISlider>();
+		showroom.barAttack = Child(buttons, "BarAttack").AddComponent<UISlider>();
+		showroom.barHanding = Child(buttons, "BarHandling").AddComponent<UISlider>();
+		showroom.barAccel = Child(buttons, "BarAccel").AddComponent<UISlider>();
+		showroom.avatarIcon = Child(buttons, "Avatar").transform;
+		showroom.avatarIcon.gameObject.AddComponent<Renderer>();
+		showroom.avatarTexs = new Texture[5];
+		for (int i = 0; i < 5; i++) showroom.avatarTexs[i] = Tex("avatar" + (i + 1));
+		showroom.skillDesBG = Child(buttons, "SkillDescription");
+		showroom.skillDesText = Child(showroom.skillDesBG, "Text").AddComponent<UILabel>();
+		showroom.skillDesBG.SetActive(false);
+		showroom.listUpgradeTankImage = new Material[Common.GetTankIndex(5, Common.MaxUpgradeNumber(5))];
+		for (int i = 0; i < showroom.listUpgradeTankImage.Length; i++) showroom.listUpgradeTankImage[i] = new Material((Shader)null);
+		showroom.goldLabelTex = Tex("gold_label");
+		showroom.screwLabelTex = Tex("screw_label");
+		showroom.shopButtonTex = Tex("shop_button");
+		showroom.unPauseTex = Tex("unpause");
+		Showroom.SetActive(true);
+
+		// The model buttons register with the ShowRoomManager in their Awake, so they come after it.
+		UpgradeButtons = new GameObject[5];
+		for (int model = 0; model < 5; model++)
+		{
+			GameObject button = Child(buttons, "UpgradeBtn_" + model);
+			button.SetActive(false);
+			button.AddComponent<BoxCollider>();
+			UnlockUpgradeButton unlock = button.AddComponent<UnlockUpgradeButton>();
+			unlock.texTank = Child(button, "Image").AddComponent<UITexture>();
+			unlock.textMesh = Child(button, "Lock").AddComponent<UITexture>();
+			button.SetActive(true);
+			UpgradeButtons[model] = button;
+		}
+		return showroom;
+	}
+
+	/// <summary>Makes scene 2's objects appear when it loads, loads it as the menus do (GameManager.LoadScene(2)) and returns its ShowRoomManager.</summary>
+	public static ShowRoomManager Open()
+	{
+		ShowRoomManager showroom = null;
+		PlayerLoop.LevelLoaded = level => { if (level == 2) showroom = Build(); };
+		GameManager.LoadScene(2);
+		World.RunUntil(() => showroom != null && !GameManager.IsLoadingLevel, 200);
+		return showroom;
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		GameObject child = new GameObject(name);
+		child.transform.parent = parent.transform;
+		return child;
+	}
+
+	static Texture Tex(string name)
+	{
+		return new Texture2D(1, 1) { name = name };
+	}
+}
