@@ -69,7 +69,8 @@ public static class Boot
 		achievements.achievementBGs = Blank(3);
 		achievements.medalsAchievementTex = Blank(3);
 		achievements.typeRewardAchievementText = Blank(2);
-		root.AddComponent<DebugLogger>();
+		// The on-screen debug log is off in the build: its view forces Time.timeScale to 1 every frame, so no pause would hold.
+		root.AddComponent<DebugLogger>().enabled = false;
 		root.AddComponent<Logs>();
 		root.AddComponent<FacebookManager>();
 		root.SetActive(true);

@@ -2734,7 +2734,8 @@ public class GamePresentation : MonoBehaviour
 					GameManager.TryToDisplayAd(1);
 					if(!GameModel.IsGrandPrix)
 					{
-
+						// EndMatch counts the win by CurrentSceneIndex, which LoadScene changes at once.
+						GameModel.EndMatch();
 						PlayerData.SaveProfile (GameManager.ProfileID);
 						GameManager.LoadScene(2);
 					}
@@ -2764,10 +2765,9 @@ public class GamePresentation : MonoBehaviour
 							// board can show "old + award" first.
 							lastGrandScores.Add(GrandPrixManager.GrandScores[sortedSideByCurrentRank[i]]);				
 						}
+						
+						GameModel.EndMatch();
 					}
-					
-					
-					GameModel.EndMatch();
 				}
 			}
 			GUILayout.EndHorizontal ();
