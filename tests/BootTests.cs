@@ -30,6 +30,6 @@ public class BootTests
 		Boot.OpeningScene();
 		World.Run(600);
 		Assert.True(TankTextureManager.TotalDownloadedPercent < 25);
-		Assert.DoesNotContain(PlayerLoop.ScreenControls, c => c.text == "Touch to start");
+		Assert.False(GameObject.Find("TouchScreen").GetComponent<TouchScreen>().touchToStart.activeSelf);
 	}
 }
