@@ -6,7 +6,7 @@ using UnityEngine;
 
 /// <summary>
 /// The race scenes (4-9) and the map choice (scene 3), as their scene files and prefabs would give them:
-/// the tank, gadget, GameModel and effect prefabs, and per race level a round track (start grid,
+/// the tank, gadget, GameModel and effect prefabs, and per race level (and the tutorial, 10) a round track (start grid,
 /// checkpoints with a shortcut, waypoints, pickup boxes), the camera rig, InputManager and GamePresentation.
 /// </summary>
 public static class RaceScene
@@ -28,7 +28,7 @@ public static class RaceScene
 		Boot.Prefab("Prefabs/BackCamera", typeof(Camera));
 		Boot.Prefab("Prefabs/AudioSourceOneShot", typeof(AudioSource));
 		Effects();
-		PlayerLoop.LevelLoaded += level => { if (level >= 4 && level <= 9) Track(); };
+		PlayerLoop.LevelLoaded += level => { if (level >= 4 && level <= 10) Track(); };
 	}
 
 	/// <summary>A point of the round track: angle 0 is the start line at the origin, driving towards +z.</summary>
