@@ -119,24 +119,5 @@ namespace UnityEngine
 					Write();
 			}
 		}
-
-		public static void DeleteAll()
-		{
-			lock (gate)
-			{
-				Values().Clear();
-				Write();
-			}
-		}
-
-		// Every change is already on disk; this only makes sure the file exists.
-		public static void Save()
-		{
-			lock (gate)
-			{
-				Values();
-				Write();
-			}
-		}
 	}
 }
