@@ -216,7 +216,6 @@ public class GoogleSkuInfo
 	public string title;
 	public string price;
 	public string description;
-	public string type = "inapp";
 
 	/// <summary>Made from the sku id alone: there is no store catalogue here. The rank orders the made-up prices.</summary>
 	internal GoogleSkuInfo(string sku, int rank)

@@ -63,7 +63,6 @@ namespace UnityEngine
 			}
 			return found.ToArray();
 		}
-		public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
 
 		/// <summary>Destroys at once: a GameObject with its children and components, or one component.</summary>
 		internal virtual void DestroyNow() { destroyed = true; }
@@ -214,7 +213,6 @@ namespace UnityEngine
 		public NetworkView networkView { get { return GetComponent<NetworkView>(); } }
 		public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
-		public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
 
 		internal override void DestroyNow()
 		{
@@ -242,13 +240,9 @@ namespace UnityEngine
 		public bool CompareTag(string t) { return owner.tag == t; }
 
 		public T GetComponent<T>() where T : class { return owner.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return owner.GetComponent(type); }
-		public T[] GetComponents<T>() where T : class { return owner.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() where T : class { return owner.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() where T : class { return owner.GetComponentsInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : class { return owner.GetComponentsInChildren<T>(includeInactive); }
 
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { owner.SendMessage(methodName, value, options); }
 
 		public Renderer renderer { get { return owner.renderer; } }
 		public AudioSource audio { get { return owner.audio; } }
@@ -258,7 +252,6 @@ namespace UnityEngine
 		public NetworkView networkView { get { return owner.networkView; } }
 		public GUITexture guiTexture { get { return owner.guiTexture; } }
 		public Animation animation { get { return owner.animation; } }
-		public ParticleEmitter particleEmitter { get { return owner.particleEmitter; } }
 
 		internal override void DestroyNow()
 		{

@@ -301,8 +301,6 @@ namespace UnityEngine
 	// There is nothing to ping here: a ping never gets an answer and is done at once.
 	public class Ping
 	{
-		public Ping(string address) { }
-
 		public bool isDone { get { return true; } }
 	}
 }
