@@ -1480,6 +1480,7 @@ public class GameManager : MonoBehaviour {
 		Logs.LogStartGrandPrix();
 		
 		PlayerData.SetCurrentDiffculty(difficulty);
+		Difficulty = difficulty;
 		
 		//in game tutorial cannot start grand prix
 		if(InGameTutorialManager.staticScript!=null)

@@ -97,8 +97,8 @@ public class GrandPrixManager : MonoBehaviour {
 	{
 		for(int i=0; i < GameModel.ResultCar.Count; i++)
 		{
-			// ownerSide is used as the racer index into GrandScores, so it must be 0 to 4.
-			LastRanks[i] = GameModel.ResultCar[i].carController.ownerSide;
+			// ownerSide is used as the racer index into LastRanks and GrandScores, so it must be 0 to 4.
+			LastRanks[GameModel.ResultCar[i].carController.ownerSide] = i + 1;
 			GrandScores[GameModel.ResultCar[i].carController.ownerSide] += scoreAwards[i];
 		}
 

@@ -40,7 +40,6 @@ public class RollingBomb : BaseAmmunition
         hadActived = true;
         GameObject effect = EffectManager.ShowEffect(GraphicalEffect.HugeExplosion, hittedTarget.carTransform.position + 0.5f * Vector3.up, 0.5f);
         effect.transform.parent = hittedTarget.carTransform;
-        HitTarget(hittedTarget);
 		if ((hittedTarget.carTransform.position - GameModel.PlayerCar.carTransform.position).sqrMagnitude < 100 * 100)
 			SoundManager.PlayClipEnum(SoundClipEnum.explodemini, 0, hittedTarget.carTransform);
 		EffectManager.HideImmediately(gameObject);

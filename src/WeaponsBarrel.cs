@@ -75,7 +75,11 @@ public float lob = 0.8f;
                 effect  = EffectManager.ShowEffect(GraphicalEffect.HitByCannonBall, allCar[i].carTransform.position + 0.5f * Vector3.up, 0.5f);
                 effect.transform.parent = allCar[i].carTransform;
 
-                HitTarget(allCar[i]);
+                // The car that set it off was already hit by OnReachedTarget.
+                if(allCar[i] != hittedTarget)
+                {
+                    HitTarget(allCar[i]);
+                }
             
                 // Distance is compared squared: 10000 means the sound only plays within 100 units
                 // of the player.
