@@ -248,10 +248,6 @@ public class GameModel : MonoBehaviour
 
 	void Awake()
 	{
-        if (Network.peerType == NetworkPeerType.Server)
-        {
-            NetworkControllerManager.CreatedGameModel();
-        }
 		// Every static property reads this instance, so it must be set before any of them is used.
 		staticScript = this;
 		GamePresentation.WasEndGame = false;
@@ -460,9 +456,9 @@ public class GameModel : MonoBehaviour
         Car carScript = tank.GetComponent<Car>();
         carScript.SetOwnerSide(side);
         carScript.carType = Common.GetTankName(tankNumber, tankUpgrade);
-        // On a client, ownership is registered by network view ID so the server can match the car
-        // to its side.
-        if (Network.peerType == NetworkPeerType.Client)
+        // On the host, each car's side is sent with its network view ID so the clients can match
+        // the car to its side.
+        if (Network.peerType == NetworkPeerType.Server)
         {
             NetworkControllerManager.SetOwnerSide(side, tank.networkView.viewID);
         }

@@ -179,6 +179,7 @@ public class NetworkControllerManager : MonoBehaviour
 		}
         // Every network match is started with mode 2.
         int modeEnum = 2;
+        GameManager.NumberOfPlayers = Network.connections.Length + 1;
         GameManager.UsedTrialWeapon(ShowRoomManager.selectedTankNumber + 1, ShowRoomManager.selectedTankUpgradeNumber);
         switch (mapIndex)
         {

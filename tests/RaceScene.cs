@@ -236,7 +236,8 @@ public static class RaceScene
 	}
 
 	/// <summary>A gadget prefab (Prefabs/TankGadgets/TankTTUU…) with its TankTTUUGadget; as the inspector would,
-	/// every Transform or GameObject field gets a part with a renderer and one sub-part (arrays get three).</summary>
+	/// every Transform or GameObject field gets a part with a renderer and one sub-part (arrays get three), and
+	/// texture arrays two blank frames.</summary>
 	static void Gadget(string path)
 	{
 		Type type = typeof(TankGadgetBase).Assembly.GetType("Tank" + path.Substring("Prefabs/TankGadgets/Tank".Length, 4) + "Gadget");
@@ -248,6 +249,7 @@ public static class RaceScene
 			if (f.FieldType == typeof(Transform)) f.SetValue(gadget, Part(go.transform, f.Name).transform);
 			else if (f.FieldType == typeof(Transform[])) f.SetValue(gadget, Enumerable.Range(0, 3).Select(i => Part(go.transform, f.Name + i).transform).ToArray());
 			else if (f.FieldType == typeof(GameObject[])) f.SetValue(gadget, Enumerable.Range(0, 3).Select(i => Part(go.transform, f.Name + i)).ToArray());
+			else if (f.FieldType == typeof(Texture[])) f.SetValue(gadget, new Texture[] { new Texture2D(1, 1), new Texture2D(1, 1) });
 		}
 		PlayerLoop.RegisterAsset(path, go);
 	}

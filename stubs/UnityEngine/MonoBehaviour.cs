@@ -154,7 +154,15 @@ namespace UnityEngine
 			pendingLevel = -1;
 			Time.timeScale = 1f;
 			Application.loadedLevel = 0;
+			Network.Reset();
 		}
+
+		/// <summary>The other peer of a network match (another process in Unity): a player connects to this server; false when refused.</summary>
+		public static bool PeerConnects() { return Network.AcceptPlayer(); }
+		/// <summary>The RPCs the other peers of a network match received from this process, as "Function(arg, …)".</summary>
+		public static List<string> PeerReceived { get { return Network.sentToPeers; } }
+		/// <summary>The other peer of a network match: it registers its host with the master server.</summary>
+		public static void PeerRegistersHost(string gameTypeName, string gameName, int port) { MasterServer.ListHost(gameTypeName, gameName, port); }
 
 		/// <summary>Runs the given number of frames of the given length (seconds, before Time.timeScale).</summary>
 		public static void RunFrames(int frames, float deltaTime)

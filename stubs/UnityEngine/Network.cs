@@ -1,6 +1,8 @@
 // Stand-in for the Unity engine's legacy networking (Network, NetworkView, MasterServer): in process, no sockets.
 // This process is the only peer: InitializeServer and Connect set the peer type, an RPC addressed to
 // this peer runs the [RPC] method on the view's object, and the master server keeps its host list here.
+// The other peer's part (a player connecting, a host it registers, the RPCs it receives) is played by the host
+// through PlayerLoop.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -22,6 +24,8 @@ namespace UnityEngine
 		static int lastViewID;
 		static int levelPrefix;
 		static readonly Dictionary<int, bool> sendingEnabled = new Dictionary<int, bool>();
+		// The RPCs sent to the other peers, as "Function(arg, ...)": what they would receive.
+		internal static readonly List<string> sentToPeers = new List<string>();
 
 		public static string natFacilitatorIP = "";
 		public static int natFacilitatorPort;
@@ -33,9 +37,37 @@ namespace UnityEngine
 		public static bool isClient { get { return currentPeerType == NetworkPeerType.Client; } }
 		public static NetworkPlayer player { get { return localPlayer; } }
 
-		// The other peers this one is connected to: the server for a client; for a server, its clients
-		// (none can join from outside this process).
+		// The other peers this one is connected to: the server for a client; for a server, its clients.
 		public static NetworkPlayer[] connections { get { return (NetworkPlayer[])connectedPlayers.Clone(); } }
+
+		// A player of another process connects to this server, as the engine reports it: the player joins
+		// connections and OnPlayerConnected is sent. Refused when this is no server or the room is full.
+		internal static bool AcceptPlayer()
+		{
+			if (currentPeerType != NetworkPeerType.Server || connectedPlayers.Length >= maxConnections)
+				return false;
+			NetworkPlayer joined = new NetworkPlayer(FirstClientIndex + connectedPlayers.Length, 0);
+			connectedPlayers = connectedPlayers.Concat(new[] { joined }).ToArray();
+			Messages.Send("OnPlayerConnected", joined);
+			return true;
+		}
+
+		// A new start of the program: no connection, the settings at their defaults.
+		internal static void Reset()
+		{
+			currentPeerType = NetworkPeerType.Disconnected;
+			localPlayer = new NetworkPlayer(-1, 0);
+			connectedPlayers = new NetworkPlayer[0];
+			lastViewID = 0;
+			levelPrefix = 0;
+			sendingEnabled.Clear();
+			sentToPeers.Clear();
+			natFacilitatorIP = "";
+			natFacilitatorPort = 0;
+			maxConnections = 0;
+			isMessageQueueRunning = true;
+			MasterServer.Reset();
+		}
 
 		// True when one of this machine's interfaces has an address outside the private, loopback and
 		// link-local ranges.
@@ -149,8 +181,8 @@ namespace UnityEngine
 	{
 		public NetworkViewID viewID;
 
-		// Runs the call here when the mode includes this peer; the other peers it names do not exist
-		// in this process, so nothing else is delivered.
+		// Runs the call here when the mode includes this peer; the other peers it names are not in
+		// this process, so the call is only noted as sent to them.
 		public void RPC(string name, RPCMode mode, params object[] args)
 		{
 			if (Network.peerType == NetworkPeerType.Disconnected)
@@ -158,9 +190,12 @@ namespace UnityEngine
 				Debug.LogError("Can't send RPC function since no connection was started");
 				return;
 			}
+			args = args ?? new object[0];
+			if (Network.connections.Length > 0 && !(mode == RPCMode.Server && Network.isServer))
+				Network.sentToPeers.Add(name + "(" + string.Join(", ", args) + ")");
 			bool here = mode == RPCMode.All || mode == RPCMode.AllBuffered || (mode == RPCMode.Server && Network.isServer);
 			if (here)
-				RunHere(name, args ?? new object[0]);
+				RunHere(name, args);
 		}
 
 		void RunHere(string name, object[] args)
@@ -297,6 +332,22 @@ namespace UnityEngine
 		public static void ClearHostList()
 		{
 			received = new HostData[0];
+		}
+
+		// A host that a peer in another process registered.
+		internal static void ListHost(string gameTypeName, string gameName, int port)
+		{
+			registered.Add(new HostData { gameType = gameTypeName, gameName = gameName, ip = new[] { "127.0.0.1" }, port = port });
+		}
+
+		internal static void Reset()
+		{
+			registered.Clear();
+			ownHost = null;
+			received = new HostData[0];
+			ipAddress = "";
+			port = 0;
+			dedicatedServer = false;
 		}
 	}
 

@@ -1,0 +1,110 @@
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// A two-player match over the legacy networking stand-in. No second peer is in this process, so each side
+/// is run in turn: what the other side sends arrives as the RPCs and network instantiations it makes, and
+/// what this side sends to it is read from PlayerLoop.PeerReceived.
+/// </summary>
+public class NetworkTests
+{
+	const string GameType = "TankAutoMatching";
+
+	[Fact]
+	public void HostAndClientAreMatchedAndStartTheRaceTogether()
+	{
+		World.NewInstall(withServer: true);
+		GameManager game = Boot.OpeningScene();
+		RaceScene.Install();
+		// The map choice holds the scene's network controller; in the race the host instantiates one.
+		PlayerLoop.LevelLoaded += level => { if (level == 3) { RaceScene.ChooseMapScene(); new GameObject("NetworkController", typeof(NetworkView), typeof(NetworkControllerManager)); } };
+		GameObject controllerPrefab = Boot.Prefab("Prefabs/NetworkControllerManager", typeof(NetworkView), typeof(NetworkControllerManager));
+		Assert.True(World.RunUntil(() => TankTextureManager.TotalDownloadedPercent >= 100, 20000));
+		game.CreateNewProfile("Host");
+		ShowRoomManager.selectedTankNumber = 0;
+		ShowRoomManager.selectedTankUpgradeNumber = 0;
+		GameManager.IsMultiplay = true;
+
+		// Host: with no host listed, Play registers this one; a player connecting fills the room, which is
+		// unlisted, and RPCPlayGame loads the race for both.
+		PlayOnTheMapChoice();
+		Assert.True(Network.isServer);
+		MasterServer.RequestHostList(GameType);
+		Assert.Equal("Host", Assert.Single(MasterServer.PollHostList()).gameName);
+		Assert.True(PlayerLoop.PeerConnects());
+		Assert.Contains("RPCPlayGame(1)", PlayerLoop.PeerReceived);
+		MasterServer.RequestHostList(GameType);
+		Assert.Empty(MasterServer.PollHostList());
+		Assert.True(World.RunUntil(() => Application.loadedLevel == 9 && !GameManager.IsLoadingLevel && NetworkControllerManager.staticScript != null, 2000));
+		World.Run(20);
+		Assert.Empty(Object.FindObjectsOfType(typeof(Car)));
+
+		// The client's "99." marks it loaded: the tanks are spawned and the client is told its side, which
+		// the host drives from the client's messages.
+		NetworkView hostView = NetworkControllerManager.staticScript.networkView;
+		hostView.RPC("SendCommand", RPCMode.Server, "99.1");
+		Assert.True(World.RunUntil(() => GameModel.PlayerCar != null, 20));
+		World.Run(2);
+		Assert.Equal(0, GameModel.PlayerCar.ownerSide);
+		Car clientCar = Assert.Single(GameModel.NetworkCars);
+		Assert.Equal(1, clientCar.ownerSide);
+		Assert.Contains("Broadcast(02.1" + clientCar.networkView.viewID + ")", PlayerLoop.PeerReceived);
+		Assert.False(GamePresentation.IsStartedCounting);
+		// Its "96." marks its game model created: the count starts here and at the client, and the race.
+		hostView.RPC("SendCommand", RPCMode.Server, "96.1");
+		World.Run(2);
+		Assert.True(GamePresentation.IsStartedCounting);
+		Assert.Contains("Broadcast(98.)", PlayerLoop.PeerReceived);
+		Assert.True(World.RunUntil(() => GameModel.IsGameStarted, 600));
+		Assert.Empty(PlayerLoop.Errors);
+
+		// Client: another peer's host is listed, so Play joins it as player 1.
+		Network.Disconnect();
+		PlayerLoop.PeerRegistersHost(GameType, "Other", 25000);
+		PlayOnTheMapChoice();
+		Assert.True(Network.isClient);
+		Assert.Equal(1, GameManager.NetworkNumber);
+
+		// The host's RPCPlayGame loads the race.
+		NetworkControllerManager.staticScript.networkView.RPC("RPCPlayGame", RPCMode.AllBuffered, 1);
+		Assert.True(World.RunUntil(() => Application.loadedLevel == 9 && !GameManager.IsLoadingLevel, 2000));
+
+		// The host's network instantiations arrive in its order: the game model, then the network
+		// controller; the client then reports loaded and created.
+		Network.Instantiate(Resources.Load(Common.gameModelPrefab), Vector3.zero, Quaternion.identity, 0);
+		Network.Instantiate(controllerPrefab, Vector3.zero, Quaternion.identity, 0);
+		World.Run(10);
+		Assert.Contains("SendCommand(99.1)", PlayerLoop.PeerReceived);
+		Assert.Contains("SendCommand(96.1)", PlayerLoop.PeerReceived);
+
+		// The host's two tanks, and its "02." messages: side 1 is this client's car, side 0 the host's.
+		Object tankPrefab = Resources.Load(Common.tankPrefabPath + "Tank0100");
+		Car hostCar = ((GameObject)Network.Instantiate(tankPrefab, TrackManager.StartPoints[0].position, Quaternion.identity, 0)).GetComponent<Car>();
+		Car ownCar = ((GameObject)Network.Instantiate(tankPrefab, TrackManager.StartPoints[1].position, Quaternion.identity, 0)).GetComponent<Car>();
+		World.Run(2);
+		NetworkView clientView = NetworkControllerManager.staticScript.networkView;
+		clientView.RPC("Broadcast", RPCMode.All, "02.0" + hostCar.networkView.viewID);
+		clientView.RPC("Broadcast", RPCMode.All, "02.1" + ownCar.networkView.viewID);
+		World.Run(3);
+		Assert.Equal(1, ownCar.ownerSide);
+		Assert.Same(ownCar, GameModel.PlayerCar);
+		Assert.Equal(0, hostCar.ownerSide);
+		Assert.Same(hostCar, Assert.Single(GameModel.NetworkCars));
+		// Its "98." starts the count here too.
+		clientView.RPC("Broadcast", RPCMode.All, "98.");
+		World.Run(2);
+		Assert.True(GamePresentation.IsStartedCounting);
+		Assert.Empty(PlayerLoop.Errors);
+		Network.Disconnect();
+	}
+
+	/// <summary>To the map choice, and its Play button.</summary>
+	static void PlayOnTheMapChoice()
+	{
+		GameManager.LoadScene(3);
+		Assert.True(World.RunUntil(() => Application.loadedLevel == 3 && !GameManager.IsLoadingLevel, 500));
+		Object.FindObjectOfType<ChooseMapManager>().gameObject.SendMessage("PlayGame", null, SendMessageOptions.RequireReceiver);
+	}
+}
