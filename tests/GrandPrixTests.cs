@@ -19,10 +19,7 @@ public class GrandPrixTests
 		ShowRoomManager.selectedTankUpgradeNumber = 0;
 
 		// The map choice: slot 0 is the Grand Prix; two steps up in difficulty; Play.
-		GameManager.LoadScene(3);
-		Assert.True(World.RunUntil(() => Application.loadedLevel == 3 && !GameManager.IsLoadingLevel, 500));
-		ChooseMapManager choose = Object.FindObjectOfType<ChooseMapManager>();
-		Assert.Equal(0, choose.indexShowing);
+		ChooseMapManager choose = RaceScene.OpenMapChoice(0);
 		choose.gameObject.SendMessage("NextDifficulty", null, SendMessageOptions.RequireReceiver);
 		choose.gameObject.SendMessage("NextDifficulty", null, SendMessageOptions.RequireReceiver);
 		choose.gameObject.SendMessage("PlayGame", null, SendMessageOptions.RequireReceiver);

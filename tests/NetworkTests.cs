@@ -103,8 +103,6 @@ public class NetworkTests
 	/// <summary>To the map choice, and its Play button.</summary>
 	static void PlayOnTheMapChoice()
 	{
-		GameManager.LoadScene(3);
-		Assert.True(World.RunUntil(() => Application.loadedLevel == 3 && !GameManager.IsLoadingLevel, 500));
-		Object.FindObjectOfType<ChooseMapManager>().gameObject.SendMessage("PlayGame", null, SendMessageOptions.RequireReceiver);
+		RaceScene.OpenMapChoice(0).gameObject.SendMessage("PlayGame", null, SendMessageOptions.RequireReceiver);
 	}
 }

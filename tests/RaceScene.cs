@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using Xunit;
 
 /// <summary>
 /// The race scenes (4-9) and the map choice (scene 3), as their scene files and prefabs would give them:
@@ -154,6 +155,18 @@ public static class RaceScene
 		presentation.waitingForNetworkPlayerBG = (Texture)Resources.Load("Textures/Ingame/waiting_bg");
 		hud.AddComponent<MovedImagesManager>();
 		hud.SetActive(true);
+	}
+
+	/// <summary>From the showroom to the map choice (scene 3), then the right arrow held until this slot shows.</summary>
+	public static ChooseMapManager OpenMapChoice(int slot)
+	{
+		GameManager.LoadScene(3);
+		Assert.True(World.RunUntil(() => Application.loadedLevel == 3 && !GameManager.IsLoadingLevel, 500));
+		ChooseMapManager choose = UnityEngine.Object.FindObjectOfType<ChooseMapManager>();
+		Input.SetKey(KeyCode.RightArrow, true);
+		Assert.True(World.RunUntil(() => choose.indexShowing == slot, 500));
+		Input.SetKey(KeyCode.RightArrow, false);
+		return choose;
 	}
 
 	/// <summary>Scene 3, the map choice: nine map slots (slot 0 the Grand Prix, slots 7-8 coming soon), the

@@ -118,12 +118,7 @@ public class RaceTests
 	/// then the race level loads and its tanks are placed on the road.</summary>
 	static void ChooseMap1AtDifficulty1()
 	{
-		GameManager.LoadScene(3);
-		Assert.True(World.RunUntil(() => Application.loadedLevel == 3 && !GameManager.IsLoadingLevel, 500));
-		ChooseMapManager choose = Object.FindObjectOfType<ChooseMapManager>();
-		Input.SetKey(KeyCode.RightArrow, true);
-		Assert.True(World.RunUntil(() => choose.indexShowing == 3, 500));
-		Input.SetKey(KeyCode.RightArrow, false);
+		ChooseMapManager choose = RaceScene.OpenMapChoice(3);
 		if (PlayerData.GetCurrentDifficulty() == 0) choose.gameObject.SendMessage("NextDifficulty", null, SendMessageOptions.RequireReceiver);
 		Assert.Equal(Common.difficulty[1], choose.difficulteyButtonText.text);
 		choose.gameObject.SendMessage("PlayGame", null, SendMessageOptions.RequireReceiver);

@@ -26,9 +26,7 @@ public class TutorialTests
 		Assert.True(World.RunUntil(() => GameManager.TypeController == 1, 500));
 
 		// The map choice's tutorial button.
-		GameManager.LoadScene(3);
-		Assert.True(World.RunUntil(() => Application.loadedLevel == 3 && !GameManager.IsLoadingLevel, 500));
-		UnityEngine.Object.FindObjectOfType<ChooseMapManager>().gameObject.SendMessage("PlayTutorialGame", null, SendMessageOptions.RequireReceiver);
+		RaceScene.OpenMapChoice(0).gameObject.SendMessage("PlayTutorialGame", null, SendMessageOptions.RequireReceiver);
 		Assert.True(World.RunUntil(() => Application.loadedLevel == 10 && GameModel.AICars.Count == 1, 3000));
 		Assert.Equal(new[] { 3, 1 }, new[] { GameModel.PlayerCar.carNumber, GameModel.AICars[0].carNumber });
 		RaceScene.GroundWheels();

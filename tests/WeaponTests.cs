@@ -191,12 +191,7 @@ public class WeaponTests
 
 	static void StartRaceOnMap1()
 	{
-		GameManager.LoadScene(3);
-		Assert.True(World.RunUntil(() => Application.loadedLevel == 3 && !GameManager.IsLoadingLevel, 500));
-		ChooseMapManager choose = Object.FindObjectOfType<ChooseMapManager>();
-		Input.SetKey(KeyCode.RightArrow, true);
-		Assert.True(World.RunUntil(() => choose.indexShowing == 3, 500));
-		Input.SetKey(KeyCode.RightArrow, false);
+		ChooseMapManager choose = RaceScene.OpenMapChoice(3);
 		choose.gameObject.SendMessage("PlayGame", null, SendMessageOptions.RequireReceiver);
 		Assert.True(World.RunUntil(() => Application.loadedLevel == 4 && GameModel.AICars.Count == 4, 3000));
 		RaceScene.GroundWheels();
