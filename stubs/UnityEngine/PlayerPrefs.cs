@@ -28,7 +28,6 @@ namespace UnityEngine
 		};
 		static Dictionary<string, Entry> values;
 		static string loadedPath;
-		static DateTime loadedStamp;
 
 		static string CurrentPath()
 		{
@@ -38,18 +37,16 @@ namespace UnityEngine
 			return Path.GetFullPath(Path.Combine(dir, FileName));
 		}
 
-		// Loads the file if it has not been loaded yet, the folder setting now names another file,
-		// or the file was changed (or removed) by someone else since it was last read or written here.
+		// Loads the file if it has not been loaded yet or the folder setting now names another file.
 		static Dictionary<string, Entry> Values()
 		{
 			string path = CurrentPath();
-			if (values == null || path != loadedPath || File.GetLastWriteTimeUtc(path) != loadedStamp)
+			if (values == null || path != loadedPath)
 			{
 				values = File.Exists(path)
 					? JsonSerializer.Deserialize<Dictionary<string, Entry>>(File.ReadAllText(path), jsonOptions) ?? new Dictionary<string, Entry>()
 					: new Dictionary<string, Entry>();
 				loadedPath = path;
-				loadedStamp = File.GetLastWriteTimeUtc(path);
 			}
 			return values;
 		}
@@ -60,7 +57,6 @@ namespace UnityEngine
 			string temp = loadedPath + ".tmp";
 			File.WriteAllText(temp, JsonSerializer.Serialize(values, jsonOptions));
 			File.Move(temp, loadedPath, true);
-			loadedStamp = File.GetLastWriteTimeUtc(loadedPath);
 		}
 
 		static void Set(string key, Entry entry)
