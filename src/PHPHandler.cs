@@ -275,9 +275,6 @@ public class PHPHandler : MonoBehaviour {
 				PlayerPrefs.SetString("recommitlogs", allLogsString);
 			}
 		}
-		else {
-			PlayerPrefs.DeleteKey("recommitlogs");
-		}
 	}
 
 	//VERIFY GOOGLE PAY

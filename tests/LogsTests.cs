@@ -43,9 +43,15 @@ public class LogsTests
 			Assert.Equal(1, Count(PlayerPrefs.GetString("recommitlogs"), "play_map_Desert:1"));
 		}
 
-		// Back online: the kept logs, the transaction log and the bought upgrade go out, and what is kept is cleared.
-		World.Restart();
+		// The server back in the same session: a successful send leaves the kept logs for the next start.
 		World.StartServer(fresh: false);
+		Logs.LogFinishMap(2);
+		Assert.True(World.RunUntil(() => Sent("userlog.php", "all_log_string").Contains("finish_map_HN Tower:1"), 500));
+		RunAWhile(20);
+		Assert.Equal(1, Count(PlayerPrefs.GetString("recommitlogs"), "play_map_Desert:1"));
+
+		// Next start: the kept logs, the transaction log and the bought upgrade go out, and what is kept is cleared.
+		World.Restart();
 		GameManager game = Boot.OpeningScene();
 		Assert.True(World.RunUntil(() => !PlayerPrefs.HasKey("recommitlogs") && string.IsNullOrEmpty(PlayerData.GetUnCommitedUpgrade())
 			&& Sent("transactionActivitiesLog.php", "goldlog").Contains("|EndMatch,150|BuyTank," + price), 1000));
