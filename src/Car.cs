@@ -1285,7 +1285,7 @@ public class Car : MonoBehaviour {
 	}
 
 	public void UseSkill(Skill skillToUse) {
-		isUseSkill = true;
+		if (this == GameModel.PlayerCar) isUseSkill = true;
 		// The form is fixed before the skill runs, so it is the one the spent form-list entry
 		// refers to.
 		skillToUse.CurrentForm = GetAppropriateSkillForm ();

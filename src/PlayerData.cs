@@ -270,7 +270,7 @@ public static class PlayerData
 		int[] recordTiers = {90, 120, 150};
 		for (int i = 0; i < recordTiers.Length; i++)
 		{
-			if (seconds < recordTiers[i])
+			if (seconds <= recordTiers[i])
 			{
 				if (!AchievementHandler.HasAchievementDone(AchievementIDEnum.FIXED_RECORD, recordTiers[i], mapID))
 				{

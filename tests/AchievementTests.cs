@@ -42,9 +42,9 @@ public class AchievementTests
 		Assert.Equal(screws + 20, GameManager.Screws);
 		Assert.DoesNotContain(World.ScreenTexts(), t => t.StartsWith("Achievement Unlocked"));
 
-		// The player wins map 2 in 100 s, as Car.FinishMatch reports it: under the 120 s record.
+		// The player wins map 2 in 120 s, as Car.FinishMatch reports it: the 120 s record, "120 seconds or less".
 		GameManager.CurrentMapID = 1;
-		PlayerData.UpdateMinTime(GameManager.CurrentMapID, 100);
+		PlayerData.UpdateMinTime(GameManager.CurrentMapID, 120);
 		Assert.True(World.RunUntil(() => World.ScreenTexts().Contains("Achievement Unlocked: Record Breaker II. Reward: 20 screw: " + Common.mapNames[1]), 10));
 		Assert.True(AchievementHandler.HasAchievementDone(AchievementIDEnum.FIXED_RECORD, 120, 1));
 		Assert.False(AchievementHandler.HasAchievementDone(AchievementIDEnum.FIXED_RECORD, 120, 0));
@@ -84,6 +84,43 @@ public class AchievementTests
 		Assert.Contains("Finish a race on " + Common.mapNames[1] + " in 120 seconds or less.", texts);
 		Assert.Contains("Finish a race on " + Common.mapNames[0] + " in 90 seconds or less.", texts);
 		Assert.Empty(PlayerLoop.Errors);
+	}
+
+	[Fact]
+	public void AWinInWhichOnlyTheRivalsFiredRaisesTheTouristOnce()
+	{
+		World.NewInstall(withServer: true);
+		GameManager game = StartGame();
+		RaceScene.Install();
+		PlayerLoop.LevelLoaded += level => { if (level == 3) RaceScene.ChooseMapScene(); };
+		Assert.True(World.RunUntil(() => TankTextureManager.TotalDownloadedPercent >= 100, 20000));
+		game.CreateNewProfile("Tourist");
+		RaceScene.OpenMapChoice(3).gameObject.SendMessage("PlayGame", null, SendMessageOptions.RequireReceiver);
+		Assert.True(World.RunUntil(() => Application.loadedLevel == 4 && GameModel.AICars.Count == 4, 3000));
+		RaceScene.GroundWheels();
+		Assert.True(World.RunUntil(() => GameModel.IsGameStarted, 600));
+
+		// The rivals fire at will (a shot spends mana); the player never fires, and wins.
+		Car[] rivals = GameModel.AICars.ToArray();
+		float[] mana = rivals.Select(c => c.CurrentMana).ToArray();
+		bool rivalFired = false;
+		for (int frame = 0; frame < 1500 && !rivalFired; frame++)
+		{
+			World.Run(1);
+			for (int i = 0; i < rivals.Length; i++) { rivalFired |= rivals[i].CurrentMana < mana[i]; mana[i] = rivals[i].CurrentMana; }
+		}
+		Assert.True(rivalFired);
+		for (int lap = 0; lap < 3; lap++) RaceScene.Lap(GameModel.PlayerCar);
+		Assert.Same(GameModel.PlayerCar, GameModel.ResultCar[0]);
+
+		// After the win's record popups, The Tourist shows and pays its 250 gold, once.
+		string tourist = "Achievement Unlocked: The Tourist. Reward: 250 gold";
+		int gold = 0;
+		Assert.True(World.RunUntil(() => { if (World.ScreenTexts().Contains(tourist)) return true; gold = GameManager.Gold; return false; }, 1500));
+		Assert.Equal(gold + 250, GameManager.Gold);
+		World.Run(500);
+		Assert.Equal(gold + 250, GameManager.Gold);
+		Assert.True(AchievementHandler.HasAchievementDone(AchievementIDEnum.PEACEFULL_WIN, 0, 0));
 	}
 
 	/// <summary>The opening scene, with what its inspector gives the achievement popup and the reward effect.</summary>
