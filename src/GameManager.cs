@@ -1587,6 +1587,7 @@ public class GameManager : MonoBehaviour {
 		// The stored star count from PlayerData is used straight as the AI difficulty, with no
 		// cap.
 		int newDifficulty = GrandPrixManager.StarGrandPlatium;
+		Difficulty = newDifficulty;
 		
 		for (int i = 1; i < GrandPrixManager.TankTypeList.Length; i++) {
 		

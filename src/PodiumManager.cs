@@ -5,8 +5,7 @@ using System.Collections;
 /// Award ceremony at the end of a Grand Prix or Grand Platium. It lives in each race scene, with
 /// the podium, the camera spot and the three stands (first, second, third) set in the inspector.
 /// LaunchAwards returns at once: it stands the top three on the podium, points the camera at it
-/// and fires fireworks until the player leaves with "Next". A scene without one, or without its
-/// transforms, gets the three cars lined up where the winner is, and the camera is left alone.
+/// and fires fireworks until the player leaves with "Next".
 /// SoundClipEnum has no applause clip, so the ceremony plays no "applauseClap" loop.
 /// </summary>
 public class PodiumManager : MonoBehaviour
@@ -27,10 +26,6 @@ public class PodiumManager : MonoBehaviour
 	public Transform[] standPoints = new Transform[3];
 	public float fireworksInterval = 1.5f;
 	public float fireworksHeight = 6f;
-	/// <summary>
-	/// Side gap between the cars when the scene has no stands.
-	/// </summary>
-	public float plainSpacing = 5f;
 
 	void Awake()
 	{
@@ -39,72 +34,23 @@ public class PodiumManager : MonoBehaviour
 
 	public static void LaunchAwards(Car first, Car second, Car third)
 	{
-		if (staticScript == null)
-		{
-			staticScript = (PodiumManager)FindObjectOfType(typeof(PodiumManager));
-		}
-		if (staticScript == null)
-		{
-			staticScript = new GameObject("PodiumManager").AddComponent<PodiumManager>();
-		}
 		staticScript.ShowAwards(new Car[]{first, second, third});
 	}
 
 	void ShowAwards(Car[] winners)
 	{
-		Vector3 fireworksCentre;
-		if (HasPodium())
+		for (int i = 0; i < winners.Length; i++)
 		{
-			for (int i = 0; i < winners.Length; i++)
-			{
-				PlaceCar(winners[i], standPoints[i].position, standPoints[i].rotation);
-			}
-			fireworksCentre = podium.position;
+			PlaceCar(winners[i], standPoints[i].position, standPoints[i].rotation);
+		}
+		CameraControl.ViewAwards(cameraPos, podium);
 
-			// ViewAwards needs the camera rig and its SmoothLookAt.
-			if (FindObjectOfType(typeof(CameraControl)) != null && CameraControl.smoothLookAtScript != null)
-			{
-				CameraControl.ViewAwards(cameraPos, podium);
-			}
-		}
-		else
-		{
-			if (winners[0] == null)
-			{
-				return;
-			}
-			// Second on the winner's left, third on the right, all facing the winner's way.
-			Transform winnerTransform = winners[0].carTransform;
-			Vector3 centre = winnerTransform.position;
-			Quaternion rotation = winnerTransform.rotation;
-			Vector3 side = winnerTransform.right * plainSpacing;
-			PlaceCar(winners[0], centre, rotation);
-			PlaceCar(winners[1], centre - side, rotation);
-			PlaceCar(winners[2], centre + side, rotation);
-			fireworksCentre = centre;
-		}
-
-		StartCoroutine(IEFireworks(fireworksCentre));
-	}
-
-	bool HasPodium()
-	{
-		if (podium == null || cameraPos == null || standPoints == null || standPoints.Length < 3)
-		{
-			return false;
-		}
-		for (int i = 0; i < 3; i++)
-		{
-			if (standPoints[i] == null)
-			{
-				return false;
-			}
-		}
-		return true;
+		StartCoroutine(IEFireworks(podium.position));
 	}
 
 	/// <summary>
-	/// The car is made kinematic first so physics does not push it off its spot.
+	/// The car is made kinematic first so physics does not push it off its spot, and its script is
+	/// stopped so its stand-still reset does not send it back to a checkpoint.
 	/// </summary>
 	void PlaceCar(Car car, Vector3 position, Quaternion rotation)
 	{
@@ -113,6 +59,7 @@ public class PodiumManager : MonoBehaviour
 			return;
 		}
 		car.TurnOffCollision();
+		car.enabled = false;
 		car.carTransform.position = position;
 		car.carTransform.rotation = rotation;
 	}

@@ -88,6 +88,46 @@ public class GrandPrixTests
 		PlayerData.LoadProfile("Champion");
 		Assert.Equal(gold, GameManager.Gold);
 		Assert.Equal(5, GameManager.WinNumberOfMaps.Sum());
+
+		// Then a grand platium at 2 stars from its call: its five races at that level, the player winning each.
+		RaceScene.Install();
+		PlayerLoop.LevelLoaded += level => { if (level >= 4 && level <= 9) Podium(); };
+		Assert.True(World.RunUntil(() => TankTextureManager.TotalDownloadedPercent >= 100, 20000));
+		PlayerData.SetStarGrandPlatium(2);
+		GameManager.StartGrandPlatium(3, 0);
+		int screws = 0;
+		for (int race = 0; race < 5; race++)
+		{
+			Assert.True(World.RunUntil(() => Application.loadedLevel == GrandPrixManager.MapList[race] + 3 && GameModel.AICars.Count == 4, 3000));
+			RaceScene.GroundWheels();
+			Assert.Equal(2, GameModel.StarCurrentMap);
+			Assert.True(World.RunUntil(() => GameModel.IsGameStarted, 600));
+			for (int lap = 0; lap < GameModel.LapNo; lap++) RaceScene.Lap(GameModel.PlayerCar);
+			Assert.True(World.RunUntil(() => World.ScreenTexts().Contains("Next"), 3000));
+			World.Press("Next");
+			World.Run(2);
+			World.Press("Next");
+			World.Run(2);
+			screws = GameManager.Screws; // before the Next that goes on (after the fifth race, ends the platium)
+			World.Press("Next");
+		}
+
+		// Its end pays the winner 30 screws and a star. The podium's cars, their bodies at rest on the stands
+		// (as physics leaves kinematic bodies), are still there 3 s on, none reset, the camera still on the podium.
+		Assert.True(GamePresentation.IsShowAwardGrandPrix);
+		Assert.Equal(screws + 30, GameManager.Screws);
+		Assert.Equal(3, PlayerData.GetStarGrandPlatium());
+		podium = Object.FindObjectOfType<PodiumManager>();
+		Car[] onStands = podium.standPoints.Select(stand => GameModel.AllCars.Single(c => c.carTransform.position == stand.position)).ToArray();
+		foreach (Car car in onStands) car.rigidbody.velocity = Vector3.zero;
+		World.Run(150);
+		for (int i = 0; i < 3; i++)
+		{
+			Assert.Equal(podium.standPoints[i].position, onStands[i].carTransform.position);
+			Assert.False(onStands[i].IsReseting);
+		}
+		Assert.Same(podium.cameraPos, Object.FindObjectOfType<CameraControl>().transform.parent);
+		Assert.Empty(PlayerLoop.Errors);
 	}
 
 	static void Podium()
