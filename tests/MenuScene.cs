@@ -90,7 +90,7 @@ public static class MenuScene
 		}
 	}
 
-	static GameObject Child(GameObject parent, string name)
+	public static GameObject Child(GameObject parent, string name)
 	{
 		GameObject child = new GameObject(name);
 		child.transform.parent = parent.transform;

@@ -39,8 +39,12 @@ public class ProfileTests
 		Assert.Equal(0, GameManager.Gold);
 		Assert.Equal(new[] { 1, 2, 3, 4, 5 }, GameManager.UnlockedTanks);
 		Assert.All(GameManager.UnlockedTanks, tank => Assert.True(GameManager.IsTankUnlocked(tank, 0) && !GameManager.IsTankUnlocked(tank, 1)));
+		// Ann's race: five kills with stock ammo and a win with tank 3.
+		GameManager.NormalKillTime = 5;
+		GameManager.WinnerCarsInfo["Tank0301"] = 1;
+		PlayerData.SaveProfile(GameManager.ProfileID);
 
-		// Back in the menu: a second "Ann" is refused; "Bob" is made beside it.
+		// Back in the menu: a second "Ann" is refused; "Bob" is made beside it, with none of Ann's counters.
 		menu = MenuScene.Open();
 		MenuScene.Press(menu, "ClickContinue");
 		MenuScene.Press(menu, "NewContinue");
@@ -50,6 +54,8 @@ public class ProfileTests
 		Assert.Equal(new[] { "Ann" }, PlayerData.GetListProfile());
 		Submit(menu, "Bob");
 		Assert.True(World.RunUntil(() => Application.loadedLevel == 2, 50));
+		Assert.Equal(0, GameManager.NormalKillTime);
+		Assert.Empty(GameManager.WinnerCarsInfo);
 
 		// Settings: music 3, sound 7, tilt control, saved.
 		menu = MenuScene.Open();
@@ -104,30 +110,6 @@ public class ProfileTests
 		World.Run(1);
 		Assert.Equal(new[] { "Bob" }, Rows(menu));
 		Assert.Equal(new[] { "Bob" }, PlayerData.GetListProfile());
-		Assert.Empty(PlayerLoop.Errors);
-	}
-
-	[Fact]
-	public void ANewProfileMadeAfterAnotherStartsWithNoneOfItsCounters()
-	{
-		World.NewInstall(withServer: false);
-		GameObject menu = OpenMenu();
-		MenuScene.Press(menu, "ClickStartGame");
-		Submit(menu, "Ann");
-		Assert.True(World.RunUntil(() => Application.loadedLevel == 2, 50));
-		// Ann's race: five kills with stock ammo and a win with tank 3.
-		GameManager.NormalKillTime = 5;
-		GameManager.WinnerCarsInfo["Tank0301"] = 1;
-		PlayerData.SaveProfile(GameManager.ProfileID);
-
-		menu = MenuScene.Open();
-		MenuScene.Press(menu, "ClickContinue");
-		MenuScene.Press(menu, "NewContinue");
-		Submit(menu, "Bob");
-		Assert.True(World.RunUntil(() => Application.loadedLevel == 2, 50));
-		Assert.Equal("Bob", GameManager.ProfileID);
-		Assert.Equal(0, GameManager.NormalKillTime);
-		Assert.Empty(GameManager.WinnerCarsInfo);
 		Assert.Empty(PlayerLoop.Errors);
 	}
 }

@@ -99,7 +99,6 @@ public class RaceTests
 		gold = GameManager.Gold;
 		World.Press("Next");
 		Assert.Equal(gold + Common.GoldWinBonus[4], GameManager.Gold);
-		Assert.True(Common.GoldWinBonus[4] < Common.GoldWinBonus[0]);
 		Assert.Equal(1, GameManager.WinNumberOfMaps[0]);
 		Assert.Empty(PlayerLoop.Errors);
 

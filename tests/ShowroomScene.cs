@@ -27,48 +27,48 @@ public static class ShowroomScene
 		input._viewCamera = camera.GetComponent<Camera>();
 		showroom.inputManager = input;
 
-		showroom.pedestal = Child(Showroom, "Pedestal").transform;
+		showroom.pedestal = MenuScene.Child(Showroom, "Pedestal").transform;
 		showroom.listCar = new Transform[5];
 		for (int tank = 1; tank <= 5; tank++)
 		{
-			GameObject car = Child(showroom.pedestal.gameObject, "Tank" + tank);
+			GameObject car = MenuScene.Child(showroom.pedestal.gameObject, "Tank" + tank);
 			CarShowRoom carShowRoom = car.AddComponent<CarShowRoom>();
 			carShowRoom.transformerUpgrades = new int[0];
 			carShowRoom.upgrades = new Transform[Common.MaxUpgradeNumber(tank)];
 			for (int model = 0; model < carShowRoom.upgrades.Length; model++)
 			{
-				GameObject body = Child(car, "Model" + model);
-				Child(body, "Body").AddComponent<Renderer>();
+				GameObject body = MenuScene.Child(car, "Model" + model);
+				MenuScene.Child(body, "Body").AddComponent<Renderer>();
 				body.SetActive(false);
 				carShowRoom.upgrades[model] = body.transform;
 			}
 			showroom.listCar[tank - 1] = car.transform;
 		}
-		GameObject blockBox = Child(Showroom, "BlockBox");
+		GameObject blockBox = MenuScene.Child(Showroom, "BlockBox");
 		blockBox.AddComponent<BoxCollider>().enabled = false;
 		showroom.blockBoxTransform = blockBox.transform;
-		showroom.LockTank = Child(Showroom, "LockTank");
-		showroom.loadingImageObj = Child(Showroom, "LoadingImage");
+		showroom.LockTank = MenuScene.Child(Showroom, "LockTank");
+		showroom.loadingImageObj = MenuScene.Child(Showroom, "LoadingImage");
 
-		showroom.bgTransform = Child(Showroom, "Background").transform;
-		showroom.bgLeft = Child(showroom.bgTransform.gameObject, "BGLeft").AddComponent<Renderer>();
-		showroom.bgRight = Child(showroom.bgTransform.gameObject, "BGRight").AddComponent<Renderer>();
-		GameObject buttons = Child(Showroom, "Buttons");
+		showroom.bgTransform = MenuScene.Child(Showroom, "Background").transform;
+		showroom.bgLeft = MenuScene.Child(showroom.bgTransform.gameObject, "BGLeft").AddComponent<Renderer>();
+		showroom.bgRight = MenuScene.Child(showroom.bgTransform.gameObject, "BGRight").AddComponent<Renderer>();
+		GameObject buttons = MenuScene.Child(Showroom, "Buttons");
 		showroom.buttonsTransform = buttons.transform;
-		showroom.showSkillBtnTransform = Child(buttons, "ShowSkillButton").transform;
-		showroom.nextButtonText = Child(buttons, "NextLabel").AddComponent<UILabel>();
-		showroom.backButtonText = Child(buttons, "BackLabel").AddComponent<UILabel>();
-		showroom.lbMoney = Child(buttons, "TankName").AddComponent<UILabel>();
-		showroom.barHealth = Child(buttons, "BarHealth").AddComponent<UISlider>();
-		showroom.barAttack = Child(buttons, "BarAttack").AddComponent<UISlider>();
-		showroom.barHanding = Child(buttons, "BarHandling").AddComponent<UISlider>();
-		showroom.barAccel = Child(buttons, "BarAccel").AddComponent<UISlider>();
-		showroom.avatarIcon = Child(buttons, "Avatar").transform;
+		showroom.showSkillBtnTransform = MenuScene.Child(buttons, "ShowSkillButton").transform;
+		showroom.nextButtonText = MenuScene.Child(buttons, "NextLabel").AddComponent<UILabel>();
+		showroom.backButtonText = MenuScene.Child(buttons, "BackLabel").AddComponent<UILabel>();
+		showroom.lbMoney = MenuScene.Child(buttons, "TankName").AddComponent<UILabel>();
+		showroom.barHealth = MenuScene.Child(buttons, "BarHealth").AddComponent<UISlider>();
+		showroom.barAttack = MenuScene.Child(buttons, "BarAttack").AddComponent<UISlider>();
+		showroom.barHanding = MenuScene.Child(buttons, "BarHandling").AddComponent<UISlider>();
+		showroom.barAccel = MenuScene.Child(buttons, "BarAccel").AddComponent<UISlider>();
+		showroom.avatarIcon = MenuScene.Child(buttons, "Avatar").transform;
 		showroom.avatarIcon.gameObject.AddComponent<Renderer>();
 		showroom.avatarTexs = new Texture[5];
 		for (int i = 0; i < 5; i++) showroom.avatarTexs[i] = Tex("avatar" + (i + 1));
-		showroom.skillDesBG = Child(buttons, "SkillDescription");
-		showroom.skillDesText = Child(showroom.skillDesBG, "Text").AddComponent<UILabel>();
+		showroom.skillDesBG = MenuScene.Child(buttons, "SkillDescription");
+		showroom.skillDesText = MenuScene.Child(showroom.skillDesBG, "Text").AddComponent<UILabel>();
 		showroom.skillDesBG.SetActive(false);
 		showroom.listUpgradeTankImage = new Material[Common.GetTankIndex(5, Common.MaxUpgradeNumber(5))];
 		for (int i = 0; i < showroom.listUpgradeTankImage.Length; i++) showroom.listUpgradeTankImage[i] = new Material((Shader)null);
@@ -82,12 +82,12 @@ public static class ShowroomScene
 		UpgradeButtons = new GameObject[5];
 		for (int model = 0; model < 5; model++)
 		{
-			GameObject button = Child(buttons, "UpgradeBtn_" + model);
+			GameObject button = MenuScene.Child(buttons, "UpgradeBtn_" + model);
 			button.SetActive(false);
 			button.AddComponent<BoxCollider>();
 			UnlockUpgradeButton unlock = button.AddComponent<UnlockUpgradeButton>();
-			unlock.texTank = Child(button, "Image").AddComponent<UITexture>();
-			unlock.textMesh = Child(button, "Lock").AddComponent<UITexture>();
+			unlock.texTank = MenuScene.Child(button, "Image").AddComponent<UITexture>();
+			unlock.textMesh = MenuScene.Child(button, "Lock").AddComponent<UITexture>();
 			button.SetActive(true);
 			UpgradeButtons[model] = button;
 		}
@@ -102,13 +102,6 @@ public static class ShowroomScene
 		GameManager.LoadScene(2);
 		World.RunUntil(() => showroom != null && !GameManager.IsLoadingLevel, 200);
 		return showroom;
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject child = new GameObject(name);
-		child.transform.parent = parent.transform;
-		return child;
 	}
 
 	static Texture Tex(string name)
