@@ -1970,6 +1970,7 @@ public class Car : MonoBehaviour {
 			indexSkillForm = 0;
 		}
 		if (hit != null) {
+			if (Network.isServer) NetworkControllerManager.ModifierCollision(networkView.viewID, newSkillForm, TrackManager.GetBoxGameObjectIndex(hit.gameObject));
 			TrackManager.HideBox (hit.gameObject);
 		}
 	}
@@ -2001,7 +2002,7 @@ public class Car : MonoBehaviour {
 			GameModel.ResultCar.Add(this);
 			_numberRankFinishOfPlayerCar = GameModel.ResultCar.Count;
 			// Only a first-place player finish updates win records and best times.
-			if (ownerSide == 0 && _numberRankFinishOfPlayerCar == 1) {
+			if (this == GameModel.PlayerCar && _numberRankFinishOfPlayerCar == 1) {
 				Debug.Log("Xe ve nhat :");
 				PlayerData.UpdateWinAllTank(carNumber, carUpgrade);
 				PlayerData.UpdateMinTime(GameManager.CurrentMapID, FinishTime);
@@ -2013,18 +2014,18 @@ public class Car : MonoBehaviour {
 		GameModel.AICars.Remove(this);
 		isFinished = true;
 		// Offline, the other cars are finished off when the player finishes so the race can end.
-		if (!NetworkControllerManager.haveConnected() && ownerSide == 0) {
+		if (!NetworkControllerManager.haveConnected() && this == GameModel.PlayerCar) {
 			// Game doesnt check finished when player die, so it will be infinity loop
 			EndGameForAI();
 		}		
-		if (ownerSide == 0) {
+		if (this == GameModel.PlayerCar) {
             if (GameManager.CurrentVersion > 102)
             {
 				GameManager.StopSoundBG();
 				SoundManager.PlayClipLoop(SoundClipEnum.finish_map, 0.18f, "finish_map");
             }
 			CheckAchievementDodge(0, GameManager.NumberOfMapDodgeSuccess[GameManager.CurrentMapID]);
-			((PlayerController)carController).StartAuto();
+			if (carController is PlayerController) ((PlayerController)carController).StartAuto(); else carController.isAutoDrive = true;
 			Debug.Log(GameManager.CurrentMapID);
 			int currentStar = GameManager.StarNumberForMaps[GameManager.CurrentMapID];
 			// Stars need a win: 1 for winning plus 3 - i for the first time limit beaten; e.g.

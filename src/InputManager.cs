@@ -338,6 +338,7 @@ public class InputManager: MonoBehaviour
 		if( GamePresentation.DPadLeftRect.Contains(position)){
 		    if( (!GamePresentation.PauseButtonRect.Contains(position)) || (!GamePresentation.ResetButtonRect.Contains(position) )){
 	            XMovement = -1;
+	            if(Network.isClient) NetworkControllerManager.Turn(-1);
 	            
 	            isHoldingDpad = true;
 	            if(ControlType == 2){
@@ -348,6 +349,7 @@ public class InputManager: MonoBehaviour
 			DebugLogger.Log("Right "+position, 1f);
 	    	if( (!GamePresentation.PauseButtonRect.Contains(position)) || (!GamePresentation.ResetButtonRect.Contains(position) )){
 	    		XMovement = 1;
+	    		if(Network.isClient) NetworkControllerManager.Turn(1);
 		        
 		        isHoldingDpad = true;
 	            if(ControlType == 2){

@@ -13,13 +13,15 @@ public class NetworkTests
 	const string GameType = "TankAutoMatching";
 
 	[Fact]
-	public void HostAndClientAreMatchedAndStartTheRaceTogether()
+	public void HostAndClientAreMatchedAndRaceTogether()
 	{
 		World.NewInstall(withServer: true);
 		GameManager game = Boot.OpeningScene();
 		RaceScene.Install();
 		// The map choice holds the scene's network controller; in the race the host instantiates one.
 		PlayerLoop.LevelLoaded += level => { if (level == 3) { RaceScene.ChooseMapScene(); new GameObject("NetworkController", typeof(NetworkView), typeof(NetworkControllerManager)); } };
+		// The race's first box position holds a homing box.
+		PlayerLoop.LevelLoaded += level => { if (level == 9) { TrackManager track = Object.FindObjectOfType<TrackManager>(); track.homingBoxTransform = new[] { track.modifierPosesParent.GetChild(0) }; } };
 		GameObject controllerPrefab = Boot.Prefab("Prefabs/NetworkControllerManager", typeof(NetworkView), typeof(NetworkControllerManager));
 		Assert.True(World.RunUntil(() => TankTextureManager.TotalDownloadedPercent >= 100, 20000));
 		game.CreateNewProfile("Host");
@@ -58,6 +60,17 @@ public class NetworkTests
 		Assert.True(GamePresentation.IsStartedCounting);
 		Assert.Contains("Broadcast(98.)", PlayerLoop.PeerReceived);
 		Assert.True(World.RunUntil(() => GameModel.IsGameStarted, 600));
+		// The client's "01." turn to the left turns its car here.
+		RaceScene.GroundWheels();
+		hostView.RPC("SendCommand", RPCMode.Server, "01.1-1");
+		World.Run(2);
+		Assert.True(clientCar.carRigidbody.angularVelocity.y < 0f);
+		// Its car takes the homing box (form 2, box 00): the client is told.
+		GameObject box = ShownBox();
+		clientCar.carTransform.position = box.transform.position;
+		RaceScene.Enter(clientCar, box.GetComponent<ModifierBox>());
+		Assert.Contains(SkillForm.Homing, clientCar.SkillFormList);
+		Assert.Contains("Broadcast(97.200" + clientCar.networkView.viewID + ")", PlayerLoop.PeerReceived);
 		Assert.Empty(PlayerLoop.Errors);
 
 		// Client: another peer's host is listed, so Play joins it as player 1.
@@ -96,8 +109,32 @@ public class NetworkTests
 		clientView.RPC("Broadcast", RPCMode.All, "98.");
 		World.Run(2);
 		Assert.True(GamePresentation.IsStartedCounting);
+		Assert.True(World.RunUntil(() => GameModel.IsGameStarted, 600));
+		// A touch on the left pad sends the turn to the host.
+		Rect left = GamePresentation.DPadLeftRect;
+		Input.Press(new Vector2(left.x + left.width / 2, Screen.height - (left.y + left.height / 2)));
+		World.Run(1);
+		Assert.Contains("SendCommand(01.1-1)", PlayerLoop.PeerReceived);
+		// The host's "97." hands this car the homing box's form, and the box is taken here too.
+		box = ShownBox();
+		clientView.RPC("Broadcast", RPCMode.All, "97.200" + ownCar.networkView.viewID);
+		Assert.True(World.RunUntil(() => ownCar.SkillFormList.Contains(SkillForm.Homing), 500));
+		Assert.False(box.activeSelf);
+		// The host's car finishes first, then this one, on its result board.
+		for (int lap = 0; lap < GameModel.LapNo; lap++) RaceScene.Lap(hostCar);
+		for (int lap = 0; lap < GameModel.LapNo; lap++) RaceScene.Lap(ownCar);
+		Assert.Equal(new[] { hostCar, ownCar }, GameModel.ResultCar);
+		Assert.Equal(0, GameManager.WinNumberOfMaps[GameManager.CurrentMapID]);
+		Assert.True(World.RunUntil(() => World.ScreenTexts().Contains("Next"), 3000));
 		Assert.Empty(PlayerLoop.Errors);
 		Network.Disconnect();
+	}
+
+	/// <summary>The box at the race's first box position, once it shows.</summary>
+	static GameObject ShownBox()
+	{
+		Assert.True(World.RunUntil(() => TrackManager.GetBoxGameObject(0) != null && TrackManager.GetBoxGameObject(0).activeSelf, 1000));
+		return TrackManager.GetBoxGameObject(0);
 	}
 
 	/// <summary>To the map choice, and its Play button.</summary>
