@@ -73,6 +73,7 @@ public static class Boot
 		root.AddComponent<DebugLogger>().enabled = false;
 		root.AddComponent<Logs>();
 		root.AddComponent<FacebookManager>();
+		root.AddComponent<GoogleIABEventListener>();
 		root.SetActive(true);
 
 		GameObject title = new GameObject("TouchScreen");

@@ -16,6 +16,7 @@ public class BootTests
 		string received = World.Received();
 		foreach (string bundle in new[] { "tank0x00tex422", "tank0x01tex422", "guitex422", "roaddock422", "roadhagiang422", "map1bgm422", "map6bgm422", "tank0x04tex422" })
 			Assert.Contains("/android" + bundle + ".unity3d", received);
+		Assert.False(GameManager.IsRequestingProduct);
 		Assert.Empty(PlayerLoop.Errors);
 
 		GameObject.Find("TouchScreen").SendMessage("StartGame");

@@ -13,7 +13,6 @@ public class ShowroomTests
 		try
 		{
 			GameManager game = Boot.OpeningScene();
-			game.gameObject.AddComponent<GoogleIABEventListener>();
 			GameObject touchToStart = GameObject.Find("TouchScreen").GetComponent<TouchScreen>().touchToStart;
 			Assert.True(World.RunUntil(() => touchToStart.activeSelf, 20000));
 			Assert.True(GameManager.IsRequestingProduct);
@@ -94,12 +93,12 @@ public class ShowroomTests
 		// The next start sends the uncommitted buys: kept while the server is down, cleared on its OK.
 		World.StopServer();
 		World.Restart();
-		Boot.OpeningScene().gameObject.AddComponent<GoogleIABEventListener>();
+		Boot.OpeningScene();
 		World.Run(400);
 		Assert.Equal("101-2000-0,201-3000-100,", PlayerData.GetUnCommitedUpgrade());
 		World.StartServer(fresh: false);
 		World.Restart();
-		Boot.OpeningScene().gameObject.AddComponent<GoogleIABEventListener>();
+		Boot.OpeningScene();
 		Assert.True(World.RunUntil(() => PlayerData.GetUnCommitedUpgrade() == string.Empty, 1000));
 		Assert.Contains("\"boughtstring\":\"101-2000-0,201-3000-100,\"", World.Received("analysis.php"));
 		Assert.Empty(PlayerLoop.Errors);
