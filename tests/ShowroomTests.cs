@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -73,6 +74,14 @@ public class ShowroomTests
 			Assert.True(World.RunUntil(() => World.ScreenTexts().Any(t => t.Contains("declined")), 20));
 			Assert.Equal(50, GameManager.Screws);
 			Click("OK");
+
+			// A purchase the store completes (the test's own call) goes to the server's verification, which refuses it: nothing credited.
+			GoogleIAB.TestCompletePurchase(new GooglePurchase(new Dictionary<string, object> { ["orderId"] = "GPA.1", ["productId"] = Common.skuIdentifiers[1], ["signature"] = "sig" }));
+			Assert.True(World.RunUntil(() => PlayerData.GetWaitingOrderStatus("GPA.1") == 0, 200));
+			Assert.Contains("\"answer\":\"INVALID\"", World.Received("giab.php"));
+			Assert.Equal(0, GameManager.Gold);
+			Assert.Equal(50, GameManager.Screws);
+			Assert.True(GameManager.IsAdEnabled);
 
 			// The one-time trial, then, once a race used it (as the map choice does), no second one.
 			Click("TRIAL");

@@ -59,21 +59,14 @@ public static class GoogleIAB
 		}
 		List<GooglePurchase> purchases = new List<GooglePurchase>(owned);
 		List<GoogleSkuInfo> skuInfos = new List<GoogleSkuInfo>();
-		int rank = 0;
 		foreach (string sku in skus ?? new string[0])
 		{
-			rank++;
-			skuInfos.Add(new GoogleSkuInfo(sku, rank));
+			skuInfos.Add(new GoogleSkuInfo(sku));
 		}
 		PluginCallbacks.Post(() => GoogleIABManager.RaiseQueryInventorySucceeded(purchases, skuInfos));
 	}
 
 	public static void purchaseProduct(string sku)
-	{
-		purchaseProduct(sku, string.Empty);
-	}
-
-	public static void purchaseProduct(string sku, string developerPayload)
 	{
 		string error = initialised
 			? "Unable to buy item (response: 6:Error): the payment for " + sku + " was declined"
@@ -209,26 +202,14 @@ public class GooglePurchase
 	}
 }
 
-/// <summary>A product as the store lists it.</summary>
+/// <summary>A product as the store lists it: the game only counts them, so it holds the sku id alone.</summary>
 public class GoogleSkuInfo
 {
 	public string productId;
-	public string title;
-	public string price;
-	public string description;
 
-	/// <summary>Made from the sku id alone: there is no store catalogue here. The rank orders the made-up prices.</summary>
-	internal GoogleSkuInfo(string sku, int rank)
+	internal GoogleSkuInfo(string sku)
 	{
 		productId = sku;
-		title = sku;
-		description = sku;
-		price = "$" + (rank - 0.01m).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
-	}
-
-	public override string ToString()
-	{
-		return string.Format("<GoogleSkuInfo> productId: {0}, title: {1}, price: {2}", productId, title, price);
 	}
 }
 
