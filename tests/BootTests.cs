@@ -22,6 +22,14 @@ public class BootTests
 		GameObject.Find("TouchScreen").SendMessage("StartGame");
 		Assert.True(World.RunUntil(() => Application.loadedLevel == 1, 500));
 		Assert.NotNull(GameObject.Find("GameManager"));
+
+		// The same install started again with the server stopped: the bundles come from the engine's cache.
+		World.StopServer();
+		World.Restart();
+		Boot.OpeningScene();
+		touchToStart = GameObject.Find("TouchScreen").GetComponent<TouchScreen>().touchToStart;
+		Assert.True(World.RunUntil(() => touchToStart.activeSelf, 1000));
+		Assert.Empty(PlayerLoop.Errors);
 	}
 
 	[Fact]

@@ -1,4 +1,6 @@
 // Stand-in for the Unity engine's WWW, WWWForm, AssetBundle and Ping: real HTTP through .NET.
+// LoadFromCacheOrDownload keeps each bundle it fetched as a file beside the PlayerPrefs file (STANDIN_PREFS_DIR,
+// default: the current directory), one per url and version, so a later start of the install loads it from there.
 // The game's server host (game-server.example) is sent to the host:port in STANDIN_GAME_SERVER;
 // every other host, and that one when the setting is unset, fails at once as offline.
 using System;
@@ -7,6 +9,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -19,14 +22,13 @@ namespace UnityEngine
 
 		static readonly HttpClient client = new HttpClient(new HttpClientHandler { UseProxy = false, AllowAutoRedirect = false });
 
-		// Bundles fetched through LoadFromCacheOrDownload, by install (the PlayerPrefs folder) and url, with the
-		// version they were fetched for.
-		static readonly Dictionary<string, KeyValuePair<int, byte[]>> bundleCache = new Dictionary<string, KeyValuePair<int, byte[]>>();
+		// Held while a fetched bundle is written to the cache.
+		static readonly object cacheGate = new object();
 
 		readonly string requestUrl;
-		// The install the request was made for: a download still running when the program restarts is not
-		// cached for the next install.
-		readonly string cacheKey;
+		// The cache file of a LoadFromCacheOrDownload request, in the install it was made for: a download still
+		// running when the program restarts is not cached for the next install.
+		readonly string cachePath;
 		readonly CancellationTokenSource cancel = new CancellationTokenSource();
 		volatile bool done;
 		volatile string failure;
@@ -41,7 +43,7 @@ namespace UnityEngine
 		WWW(string url, byte[] postData, Dictionary<string, string> headers, int cacheVersion)
 		{
 			requestUrl = url;
-			cacheKey = CacheKey(url);
+			cachePath = cacheVersion >= 0 ? CachePath(url, cacheVersion) : null;
 			string target;
 			string offline = MapUrl(url, out target);
 			if (offline != null)
@@ -49,7 +51,7 @@ namespace UnityEngine
 				Finish(null, offline);
 				return;
 			}
-			Task.Run(() => Run(target, postData, headers, cacheVersion));
+			Task.Run(() => Run(target, postData, headers));
 		}
 
 		// Returns the error for a url that cannot be reached here, or null and the url to request.
@@ -66,7 +68,7 @@ namespace UnityEngine
 			return null;
 		}
 
-		async Task Run(string target, byte[] postData, Dictionary<string, string> headers, int cacheVersion)
+		async Task Run(string target, byte[] postData, Dictionary<string, string> headers)
 		{
 			try
 			{
@@ -101,9 +103,13 @@ namespace UnityEngine
 							return;
 						}
 						byte[] bytes = body.ToArray();
-						if (cacheVersion >= 0)
-							lock (bundleCache)
-								bundleCache[cacheKey] = new KeyValuePair<int, byte[]>(cacheVersion, bytes);
+						if (cachePath != null)
+							lock (cacheGate)
+							{
+								Directory.CreateDirectory(Path.GetDirectoryName(cachePath));
+								File.WriteAllBytes(cachePath + ".tmp", bytes);
+								File.Move(cachePath + ".tmp", cachePath, true);
+							}
 						Finish(bytes, null);
 					}
 				}
@@ -125,19 +131,19 @@ namespace UnityEngine
 			done = true;
 		}
 
-		static string CacheKey(string url) { return Environment.GetEnvironmentVariable("STANDIN_PREFS_DIR") + "|" + url; }
+		static string CachePath(string url, int version)
+		{
+			string dir = Environment.GetEnvironmentVariable("STANDIN_PREFS_DIR");
+			if (string.IsNullOrEmpty(dir))
+				dir = Directory.GetCurrentDirectory();
+			return Path.GetFullPath(Path.Combine(dir, "bundlecache-" + Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(url))) + "-" + version));
+		}
 
 		public static WWW LoadFromCacheOrDownload(string url, int version)
 		{
-			lock (bundleCache)
-			{
-				KeyValuePair<int, byte[]> cached;
-				if (bundleCache.TryGetValue(CacheKey(url), out cached) && cached.Key == version)
-				{
-					WWW hit = new WWW(url, cached.Value);
-					return hit;
-				}
-			}
+			string path = CachePath(url, version);
+			if (File.Exists(path))
+				return new WWW(url, File.ReadAllBytes(path));
 			return new WWW(url, null, null, version);
 		}
 
