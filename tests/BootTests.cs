@@ -16,11 +16,20 @@ public class BootTests
 		string received = World.Received();
 		foreach (string bundle in new[] { "tank0x00tex422", "tank0x01tex422", "guitex422", "roaddock422", "roadhagiang422", "map1bgm422", "map6bgm422", "tank0x04tex422" })
 			Assert.Contains("/android" + bundle + ".unity3d", received);
+		Assert.False(GameManager.IsRequestingProduct);
 		Assert.Empty(PlayerLoop.Errors);
 
 		GameObject.Find("TouchScreen").SendMessage("StartGame");
 		Assert.True(World.RunUntil(() => Application.loadedLevel == 1, 500));
 		Assert.NotNull(GameObject.Find("GameManager"));
+
+		// The same install started again with the server stopped: the bundles come from the engine's cache.
+		World.StopServer();
+		World.Restart();
+		Boot.OpeningScene();
+		touchToStart = GameObject.Find("TouchScreen").GetComponent<TouchScreen>().touchToStart;
+		Assert.True(World.RunUntil(() => touchToStart.activeSelf, 1000));
+		Assert.Empty(PlayerLoop.Errors);
 	}
 
 	[Fact]

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -13,7 +14,6 @@ public class ShowroomTests
 		try
 		{
 			GameManager game = Boot.OpeningScene();
-			game.gameObject.AddComponent<GoogleIABEventListener>();
 			GameObject touchToStart = GameObject.Find("TouchScreen").GetComponent<TouchScreen>().touchToStart;
 			Assert.True(World.RunUntil(() => touchToStart.activeSelf, 20000));
 			Assert.True(GameManager.IsRequestingProduct);
@@ -75,6 +75,14 @@ public class ShowroomTests
 			Assert.Equal(50, GameManager.Screws);
 			Click("OK");
 
+			// A purchase the store completes (the test's own call) goes to the server's verification, which refuses it: nothing credited.
+			GoogleIAB.TestCompletePurchase(new GooglePurchase(new Dictionary<string, object> { ["orderId"] = "GPA.1", ["productId"] = Common.skuIdentifiers[1], ["signature"] = "sig" }));
+			Assert.True(World.RunUntil(() => PlayerData.GetWaitingOrderStatus("GPA.1") == 0, 200));
+			Assert.Contains("\"answer\":\"INVALID\"", World.Received("giab.php"));
+			Assert.Equal(0, GameManager.Gold);
+			Assert.Equal(50, GameManager.Screws);
+			Assert.True(GameManager.IsAdEnabled);
+
 			// The one-time trial, then, once a race used it (as the map choice does), no second one.
 			Click("TRIAL");
 			Assert.True(GameManager.IsTankTrial(3, 1));
@@ -94,12 +102,12 @@ public class ShowroomTests
 		// The next start sends the uncommitted buys: kept while the server is down, cleared on its OK.
 		World.StopServer();
 		World.Restart();
-		Boot.OpeningScene().gameObject.AddComponent<GoogleIABEventListener>();
+		Boot.OpeningScene();
 		World.Run(400);
 		Assert.Equal("101-2000-0,201-3000-100,", PlayerData.GetUnCommitedUpgrade());
 		World.StartServer(fresh: false);
 		World.Restart();
-		Boot.OpeningScene().gameObject.AddComponent<GoogleIABEventListener>();
+		Boot.OpeningScene();
 		Assert.True(World.RunUntil(() => PlayerData.GetUnCommitedUpgrade() == string.Empty, 1000));
 		Assert.Contains("\"boughtstring\":\"101-2000-0,201-3000-100,\"", World.Received("analysis.php"));
 		Assert.Empty(PlayerLoop.Errors);
