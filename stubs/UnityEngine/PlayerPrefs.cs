@@ -29,7 +29,7 @@ namespace UnityEngine
 		static Dictionary<string, Entry> values;
 		static string loadedPath;
 
-		static string CurrentPath()
+		internal static string CurrentPath()
 		{
 			string dir = Environment.GetEnvironmentVariable("STANDIN_PREFS_DIR");
 			if (string.IsNullOrEmpty(dir))

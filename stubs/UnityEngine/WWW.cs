@@ -133,10 +133,7 @@ namespace UnityEngine
 
 		static string CachePath(string url, int version)
 		{
-			string dir = Environment.GetEnvironmentVariable("STANDIN_PREFS_DIR");
-			if (string.IsNullOrEmpty(dir))
-				dir = Directory.GetCurrentDirectory();
-			return Path.GetFullPath(Path.Combine(dir, "bundlecache-" + Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(url))) + "-" + version));
+			return Path.Combine(Path.GetDirectoryName(PlayerPrefs.CurrentPath()), "bundlecache-" + Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(url))) + "-" + version);
 		}
 
 		public static WWW LoadFromCacheOrDownload(string url, int version)
