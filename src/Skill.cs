@@ -40,12 +40,12 @@ public class Skill
 	/// <summary>
 	/// One launched shot of a kind that deals no DamageAmount itself (Laze, LazeDrop, LazeHoming,
 	/// Rocket, IceBreath). OnHitEffect does not receive the ammunition, so the damage, the
-	/// ammunition type and the extra effect of such a shot are remembered here until it hits or
-	/// expires. target null means any car the shot touches.
+	/// ammunition type and the extra effect of such a shot are remembered here, with the
+	/// ammunition launched, until it hits or expires.
 	/// </summary>
 	class PendingHit
 	{
-		public Car target;
+		public BaseAmmunition ammo;
 		public BaseAmmunition.TypeAmmo typeAmmo;
 		public int damage;
 		public int hitsLeft;
@@ -266,7 +266,7 @@ public class Skill
 		beam.Target = null;
 		beam.Destination = Vector3.zero;
 		beam.Init();
-		RememberHit(null, typeAmmo, 8, int.MaxValue, 1.5f, true, false);
+		RememberHit(beam, typeAmmo, 8, int.MaxValue, 1.5f, true, false);
 	}
 
 	/// <summary>
@@ -287,14 +287,14 @@ public class Skill
 				Car target = targets[i % targets.Count];
 				rocket.IsRequireTargetObject = true;
 				rocket.Target = target.carTransform;
-				RememberHit(target, typeAmmo, damages[i], 1, 2f, false, causesSpin);
+				RememberHit(rocket, typeAmmo, damages[i], 1, 2f, false, causesSpin);
 			}
 			else
 			{
 				rocket.IsRequireTargetObject = false;
 				rocket.Target = null;
 				rocket.Destination = StraightAimPoint(pos, 0.4f) + carTransform.right * side * 3f;
-				RememberHit(null, typeAmmo, damages[i], 1, 2f, false, causesSpin);
+				RememberHit(rocket, typeAmmo, damages[i], 1, 2f, false, causesSpin);
 			}
 			rocket.Init();
 		}
@@ -312,7 +312,7 @@ public class Skill
 		breath.Target = null;
 		breath.Destination = StraightAimPoint(pos, 1f);
 		breath.Init();
-		RememberHit(null, typeAmmo, 5, int.MaxValue, 1.5f, true, false);
+		RememberHit(breath, typeAmmo, 5, int.MaxValue, 1.5f, true, false);
 
 		GameObject fx = EffectManager.ShowEffect(GraphicalEffect.IceBreathFx, pos, 1f);
 		if (fx != null)
@@ -552,7 +552,7 @@ public class Skill
 		laser.Target = target.carTransform;
 		laser.isGlobal = isGlobal;
 		laser.Init();
-		RememberHit(target, typeAmmo, damage, 1, 3f, false, false);
+		RememberHit(laser, typeAmmo, damage, 1, 3f, false, false);
 	}
 
 	/// <summary>
@@ -750,10 +750,10 @@ public class Skill
 		}
 	}
 
-	void RememberHit(Car target, BaseAmmunition.TypeAmmo typeAmmo, int damage, int hits, float lifeTime, bool oncePerCar, bool causesSpin)
+	void RememberHit(BaseAmmunition ammo, BaseAmmunition.TypeAmmo typeAmmo, int damage, int hits, float lifeTime, bool oncePerCar, bool causesSpin)
 	{
 		PendingHit hit = new PendingHit();
-		hit.target = target;
+		hit.ammo = ammo;
 		hit.typeAmmo = typeAmmo;
 		hit.damage = damage;
 		hit.hitsLeft = hits;
@@ -776,23 +776,25 @@ public class Skill
 	}
 
 	/// <summary>
-	/// A shot aimed at this car first, then a shot that hits whatever it touches.
+	/// The shot of the ammunition at the car, the live one of this skill nearest to it, which is the
+	/// one reporting the hit.
 	/// </summary>
 	PendingHit TakePendingHit(Car target)
 	{
 		PrunePendingHits();
-		for (int i = 0; i < pendingHits.Count; i++)
+		BaseAmmunition atCar = null;
+		Vector3 carPos = target.carTransform.position;
+		foreach (BaseAmmunition ammo in Object.FindObjectsOfType(typeof(BaseAmmunition)))
 		{
-			if (pendingHits[i].target == target)
+			if (ammo.SourceSkill == this && (atCar == null || (ammo.transform.position - carPos).sqrMagnitude < (atCar.transform.position - carPos).sqrMagnitude))
 			{
-				pendingHits[i].hitsLeft--;
-				return pendingHits[i];
+				atCar = ammo;
 			}
 		}
 		for (int i = 0; i < pendingHits.Count; i++)
 		{
 			PendingHit hit = pendingHits[i];
-			if (hit.target == null && (!hit.oncePerCar || !hit.creditedCars.Contains(target)))
+			if (hit.ammo == atCar && (!hit.oncePerCar || !hit.creditedCars.Contains(target)))
 			{
 				hit.hitsLeft--;
 				hit.creditedCars.Add(target);

@@ -11,7 +11,7 @@ public class WeaponTests
 	/// null: the global cold has no ammunition.</summary>
 	static readonly Dictionary<int, Type[]> Launches = new Dictionary<int, Type[]>
 	{
-		{ 100, new[] { typeof(CannonBall), typeof(LandMine), typeof(JumpingCannonBall), typeof(GlobalCannonBall) } },
+		{ 101, new[] { typeof(CannonBall), typeof(LandMine), typeof(JumpingCannonBall), typeof(GlobalCannonBall) } },
 		{ 200, new[] { typeof(Laser), typeof(Laser_Drop), typeof(LaserHoming), typeof(LaserHoming) } },
 		{ 300, new[] { typeof(Rocket), typeof(WeaponsBarrel), typeof(RocketHoming), typeof(RocketHoming) } },
 		{ 301, new[] { typeof(Rocket), typeof(RollingBomb), typeof(RocketHoming), typeof(RocketHoming) } },
@@ -20,7 +20,7 @@ public class WeaponTests
 	};
 
 	[Theory]
-	[InlineData(1, 0)]
+	[InlineData(1, 1)]
 	[InlineData(2, 0)]
 	[InlineData(3, 0)]
 	[InlineData(3, 1)]
@@ -62,6 +62,17 @@ public class WeaponTests
 		Assert.True(incoming.transform.position.y > 500f);
 		World.Run(50);
 		Assert.Equal(playerHealth, player.CurrentHealth);
+		if (tank == 1)
+		{
+			// GB 36 reflects the rival's next shot, Panza's rockets at the player ahead: one flies back and damages Panza.
+			Assert.True(World.RunUntil(() => Shots(rival.LearnedSkill[0]).Any(s => s is Rocket), 1000));
+			BaseAmmunition rocket = Shots(rival.LearnedSkill[0]).First(s => s is Rocket);
+			Hit(player, rocket);
+			float rivalHealth = rival.CurrentHealth;
+			Hit(rival, rocket);
+			Assert.Equal(playerHealth, player.CurrentHealth);
+			Assert.Equal(rivalHealth - 8, rival.CurrentHealth);
+		}
 
 		// Now the rival leads by a checkpoint, just ahead of the player: each form the player fires reaches it.
 		RaceScene.Pass(rival, 3, 4);
@@ -91,6 +102,12 @@ public class WeaponTests
 			if (form == SkillForm.Global && kind != null) Assert.Equal(4, shots.Count);
 			// Normal and Drop shots hit whatever they touch (two of the five rolling bombs here), the others only their target.
 			List<BaseAmmunition> hits = shots.Where(s => form == SkillForm.Normal || form == SkillForm.Drop || Aim(s) == rival.carTransform).Take(2).ToList();
+			if (form == SkillForm.Drop)
+			{
+				// The Normal shot flies off behind (nobody there) as the rival runs into the drop: the drop deals its own damage alone.
+				player.carTransform.rotation = Quaternion.LookRotation(-player.carTransform.forward);
+				Fire(player);
+			}
 			if (kind == null)
 			{
 				// The global cold hits at once.
@@ -103,8 +120,7 @@ public class WeaponTests
 				foreach (BaseAmmunition s in hits)
 				{
 					float hp = rival.CurrentHealth;
-					rival.carTransform.position = s.transform.position;
-					s.gameObject.SendMessage("OnTriggerEnter", rival.collider, SendMessageOptions.DontRequireReceiver);
+					Hit(rival, s);
 					Assert.True(rival.CurrentHealth < hp);
 					// Its damage, once (the snowball's grows with its size).
 					if (s.DamageAmount > 0 && form != SkillForm.Global && !(s is RollingSnowball))
@@ -138,6 +154,13 @@ public class WeaponTests
 	{
 		GlobalCannonBall global = shot as GlobalCannonBall;
 		return global != null ? global.phase1Target : shot.Target;
+	}
+
+	/// <summary>Plays the physics: the car runs into the shot.</summary>
+	static void Hit(Car car, BaseAmmunition shot)
+	{
+		car.carTransform.position = shot.transform.position;
+		shot.gameObject.SendMessage("OnTriggerEnter", car.collider, SendMessageOptions.DontRequireReceiver);
 	}
 
 	/// <summary>The car on the road at this angle, driving along it.</summary>
