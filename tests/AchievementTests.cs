@@ -90,15 +90,8 @@ public class AchievementTests
 	public void AWinInWhichOnlyTheRivalsFiredRaisesTheTouristOnce()
 	{
 		World.NewInstall(withServer: true);
-		GameManager game = StartGame();
-		RaceScene.Install();
-		PlayerLoop.LevelLoaded += level => { if (level == 3) RaceScene.ChooseMapScene(); };
-		Assert.True(World.RunUntil(() => TankTextureManager.TotalDownloadedPercent >= 100, 20000));
-		game.CreateNewProfile("Tourist");
-		RaceScene.OpenMapChoice(3).gameObject.SendMessage("PlayGame", null, SendMessageOptions.RequireReceiver);
-		Assert.True(World.RunUntil(() => Application.loadedLevel == 4 && GameModel.AICars.Count == 4, 3000));
-		RaceScene.GroundWheels();
-		Assert.True(World.RunUntil(() => GameModel.IsGameStarted, 600));
+		RaceScene.Ready(StartGame(), "Tourist");
+		RaceScene.StartRaceOnMap1();
 
 		// The rivals fire at will (a shot spends mana); the player never fires, and wins.
 		Car[] rivals = GameModel.AICars.ToArray();

@@ -8,13 +8,9 @@ public class GrandPrixTests
 	public void GrandPrixRacesFiveMapsScoresEachRaceGridsByRankAndEndsOnThePodium()
 	{
 		World.NewInstall(withServer: true);
-		GameManager game = Boot.OpeningScene();
-		RaceScene.Install();
-		PlayerLoop.LevelLoaded += level => { if (level == 3) RaceScene.ChooseMapScene(); };
+		RaceScene.Ready(Boot.OpeningScene(), "Champion");
 		// Each race level's podium, as its scene would hold it: the podium, the camera spot and three stands.
 		PlayerLoop.LevelLoaded += level => { if (level >= 4 && level <= 9) Podium(); };
-		Assert.True(World.RunUntil(() => TankTextureManager.TotalDownloadedPercent >= 100, 20000));
-		game.CreateNewProfile("Champion");
 		ShowRoomManager.selectedTankNumber = 2;
 		ShowRoomManager.selectedTankUpgradeNumber = 0;
 

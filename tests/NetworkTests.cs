@@ -16,15 +16,12 @@ public class NetworkTests
 	public void HostAndClientAreMatchedAndRaceTogether()
 	{
 		World.NewInstall(withServer: true);
-		GameManager game = Boot.OpeningScene();
-		RaceScene.Install();
+		RaceScene.Ready(Boot.OpeningScene(), "Host");
 		// The map choice holds the scene's network controller; in the race the host instantiates one.
-		PlayerLoop.LevelLoaded += level => { if (level == 3) { RaceScene.ChooseMapScene(); new GameObject("NetworkController", typeof(NetworkView), typeof(NetworkControllerManager)); } };
+		PlayerLoop.LevelLoaded += level => { if (level == 3) new GameObject("NetworkController", typeof(NetworkView), typeof(NetworkControllerManager)); };
 		// The race's first box position holds a homing box.
 		PlayerLoop.LevelLoaded += level => { if (level == 9) { TrackManager track = Object.FindObjectOfType<TrackManager>(); track.homingBoxTransform = new[] { track.modifierPosesParent.GetChild(0) }; } };
 		GameObject controllerPrefab = Boot.Prefab("Prefabs/NetworkControllerManager", typeof(NetworkView), typeof(NetworkControllerManager));
-		Assert.True(World.RunUntil(() => TankTextureManager.TotalDownloadedPercent >= 100, 20000));
-		game.CreateNewProfile("Host");
 		ShowRoomManager.selectedTankNumber = 0;
 		ShowRoomManager.selectedTankUpgradeNumber = 0;
 		GameManager.IsMultiplay = true;

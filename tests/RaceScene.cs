@@ -16,7 +16,15 @@ public static class RaceScene
 	public const int CheckpointCount = 20;
 	public const int WaypointCount = 12;
 
-	/// <summary>Registers the prefabs and builds the track whenever a race level loads.</summary>
+	/// <summary>On the started game: the race scenes, the tank downloads done, and a new profile of this name.</summary>
+	public static void Ready(GameManager game, string profile)
+	{
+		Install();
+		Assert.True(World.RunUntil(() => TankTextureManager.TotalDownloadedPercent >= 100, 20000));
+		game.CreateNewProfile(profile);
+	}
+
+	/// <summary>Registers the prefabs, builds the map choice when scene 3 loads and the track whenever a race level loads.</summary>
 	public static void Install()
 	{
 		for (int tank = 1; tank <= 5; tank++)
@@ -29,7 +37,7 @@ public static class RaceScene
 		Boot.Prefab("Prefabs/BackCamera", typeof(Camera));
 		Boot.Prefab("Prefabs/AudioSourceOneShot", typeof(AudioSource));
 		Effects();
-		PlayerLoop.LevelLoaded += level => { if (level >= 4 && level <= 10) Track(); };
+		PlayerLoop.LevelLoaded += level => { if (level == 3) ChooseMapScene(); if (level >= 4 && level <= 10) Track(); };
 	}
 
 	/// <summary>A point of the round track: angle 0 is the start line at the origin, driving towards +z.</summary>
@@ -155,6 +163,15 @@ public static class RaceScene
 		presentation.waitingForNetworkPlayerBG = (Texture)Resources.Load("Textures/Ingame/waiting_bg");
 		hud.AddComponent<MovedImagesManager>();
 		hud.SetActive(true);
+	}
+
+	/// <summary>Map 1 (the fourth slot of the map choice) played: its level loads, the tanks are placed on the road and the race starts.</summary>
+	public static void StartRaceOnMap1()
+	{
+		OpenMapChoice(3).gameObject.SendMessage("PlayGame", null, SendMessageOptions.RequireReceiver);
+		Assert.True(World.RunUntil(() => Application.loadedLevel == 4 && GameModel.AICars.Count == 4, 3000));
+		GroundWheels();
+		Assert.True(World.RunUntil(() => GameModel.IsGameStarted, 600));
 	}
 
 	/// <summary>From the showroom to the map choice (scene 3), then the right arrow held until this slot shows.</summary>

@@ -8,11 +8,7 @@ public class RaceTests
 	public void ChosenMapIsRacedToItsResultAndEndMatchPaysAndSavesTheProfile()
 	{
 		World.NewInstall(withServer: true);
-		GameManager game = Boot.OpeningScene();
-		RaceScene.Install();
-		PlayerLoop.LevelLoaded += level => { if (level == 3) RaceScene.ChooseMapScene(); };
-		Assert.True(World.RunUntil(() => TankTextureManager.TotalDownloadedPercent >= 100, 20000));
-		game.CreateNewProfile("Racer");
+		RaceScene.Ready(Boot.OpeningScene(), "Racer");
 		// The showroom's choice (tank 1, model 0), then its Play button.
 		ShowRoomManager.selectedTankNumber = 0;
 		ShowRoomManager.selectedTankUpgradeNumber = 0;

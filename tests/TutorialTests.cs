@@ -16,13 +16,9 @@ public class TutorialTests
 		World.NewInstall(withServer: true);
 		// The player chose tilt control earlier.
 		PlayerPrefs.SetInt("TypeController", 1);
-		GameManager game = Boot.OpeningScene();
-		RaceScene.Install();
+		RaceScene.Ready(Boot.OpeningScene(), "Learner");
 		// The rival's homing shot, the one the dodge step waits for, is the jumping cannon ball.
 		Boot.Prefab(Common.jumpingBallPrefab, typeof(JumpingCannonBall));
-		PlayerLoop.LevelLoaded += level => { if (level == 3) RaceScene.ChooseMapScene(); };
-		Assert.True(World.RunUntil(() => TankTextureManager.TotalDownloadedPercent >= 100, 20000));
-		game.CreateNewProfile("Learner");
 		Assert.True(World.RunUntil(() => GameManager.TypeController == 1, 500));
 
 		// The map choice's tutorial button.

@@ -29,15 +29,12 @@ public class WeaponTests
 	public void EachTankFiresItsFormsFromBoxesHitsAndIsDodged(int tank, int upgrade)
 	{
 		World.NewInstall(withServer: true);
-		GameManager game = Boot.OpeningScene();
-		RaceScene.Install();
+		RaceScene.Ready(Boot.OpeningScene(), "Gunner");
 		AmmunitionPrefabs();
-		PlayerLoop.LevelLoaded += level => { if (level == 3) RaceScene.ChooseMapScene(); if (level == 4) BoxOfEachForm(); };
-		Assert.True(World.RunUntil(() => TankTextureManager.TotalDownloadedPercent >= 100, 20000));
-		game.CreateNewProfile("Gunner");
+		PlayerLoop.LevelLoaded += level => { if (level == 4) BoxOfEachForm(); };
 		ShowRoomManager.selectedTankNumber = tank - 1;
 		ShowRoomManager.selectedTankUpgradeNumber = upgrade;
-		StartRaceOnMap1();
+		RaceScene.StartRaceOnMap1();
 		Car player = GameModel.PlayerCar;
 		Skill skill = player.LearnedSkill[0];
 		Assert.Equal(tank, player.carNumber);
@@ -210,15 +207,6 @@ public class WeaponTests
 	{
 		return Object.FindObjectsOfType(typeof(BaseAmmunition)).Cast<BaseAmmunition>()
 			.Where(a => a.SourceSkill == skill && a.gameObject.activeInHierarchy && a.transform.position.y < 500f).ToList();
-	}
-
-	static void StartRaceOnMap1()
-	{
-		ChooseMapManager choose = RaceScene.OpenMapChoice(3);
-		choose.gameObject.SendMessage("PlayGame", null, SendMessageOptions.RequireReceiver);
-		Assert.True(World.RunUntil(() => Application.loadedLevel == 4 && GameModel.AICars.Count == 4, 3000));
-		RaceScene.GroundWheels();
-		Assert.True(World.RunUntil(() => GameModel.IsGameStarted, 600));
 	}
 
 	/// <summary>The race level's pickup boxes as this test's scene has them: a drop, a homing and a global box.</summary>
