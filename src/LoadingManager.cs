@@ -1,5 +1,4 @@
 public class LoadingManager
 {
-	// The road layer (Common.layerRoad).
-	public const int ENVIRONMENT_LAYER = 12;
+	public const int ENVIRONMENT_LAYER = Common.layerRoad;
 }

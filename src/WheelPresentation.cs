@@ -8,7 +8,7 @@ using UnityEngine;
 public class WheelPresentation : MonoBehaviour
 {
 	/// <summary>
-	/// Set in the inspector. When empty, the car's WheelCollider nearest to this mesh is used.
+	/// Set in the inspector.
 	/// </summary>
 	public WheelCollider wheelCollider;
 
@@ -18,10 +18,6 @@ public class WheelPresentation : MonoBehaviour
 	void Start()
 	{
 		baseLocalRotation = transform.localRotation;
-		if (wheelCollider == null)
-		{
-			wheelCollider = FindNearestWheelCollider();
-		}
 	}
 
 	void Update()
@@ -34,22 +30,5 @@ public class WheelPresentation : MonoBehaviour
 		spinAngle = Mathf.Repeat(spinAngle + wheelCollider.rpm * 6f * Time.deltaTime, 360f);
 		// Steering turns about the car's up axis, the spin about the mesh's own axle (local x).
 		transform.localRotation = Quaternion.Euler(0f, wheelCollider.steerAngle, 0f) * baseLocalRotation * Quaternion.Euler(spinAngle, 0f, 0f);
-	}
-
-	WheelCollider FindNearestWheelCollider()
-	{
-		WheelCollider nearest = null;
-		float nearestSqrDistance = float.MaxValue;
-		WheelCollider[] wheelColliders = transform.root.GetComponentsInChildren<WheelCollider>();
-		for (int i = 0; i < wheelColliders.Length; i++)
-		{
-			float sqrDistance = (wheelColliders[i].transform.position - transform.position).sqrMagnitude;
-			if (sqrDistance < nearestSqrDistance)
-			{
-				nearestSqrDistance = sqrDistance;
-				nearest = wheelColliders[i];
-			}
-		}
-		return nearest;
 	}
 }
