@@ -10,7 +10,6 @@ using UnityEngine;
 /// </summary>
 public class Skill
 {
-	const int GrizzlyBear = 1;
 	const int LaserTank = 2;
 	const int Apocalypse = 3;
 	const int Panza = 4;
@@ -124,7 +123,6 @@ public class Skill
 
 	public SkillForm CurrentForm
 	{
-		get { return currentForm; }
 		set { currentForm = value; }
 	}
 
