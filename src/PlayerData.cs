@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Text.Json;
 using UnityEngine;
+using Prime31;
 
 /// <summary>
 /// Saves and restores the player's profiles, per-profile stats, logs, pending purchases and
@@ -235,10 +235,6 @@ public static class PlayerData
 	/// </summary>
 	public static void UpdateWinMap(int mapID)
 	{
-		if (mapID < 0)
-		{
-			return;
-		}
 		List<int> wonMaps = AddToIntSet(ProfileKey("wonMaps"), mapID);
 		for (int map = 0; map < Common.numberOfMap; map++)
 		{
@@ -256,10 +252,6 @@ public static class PlayerData
 	/// </summary>
 	public static void UpdateMinTime(int mapID, int seconds)
 	{
-		if (mapID < 0 || seconds <= 0)
-		{
-			return;
-		}
 		string key = ProfileKey("minTime" + mapID);
 		bool isNewBest = !EncryptedPlayerPrefs.HasKey(key) || seconds < EncryptedPlayerPrefs.GetInt(key);
 		if (isNewBest)
@@ -324,19 +316,11 @@ public static class PlayerData
 	/// </summary>
 	public static int GetDodSuccess()
 	{
-		if (GameManager.CurrentMapID < 0)
-		{
-			return 0;
-		}
 		return GetEncryptedInt(ProfileKey("bestDodge" + GameManager.CurrentMapID), 0);
 	}
 
 	public static void SetDodgeSuccess(int value)
 	{
-		if (GameManager.CurrentMapID < 0)
-		{
-			return;
-		}
 		EncryptedPlayerPrefs.SetInt(ProfileKey("bestDodge" + GameManager.CurrentMapID), value);
 	}
 
@@ -373,7 +357,7 @@ public static class PlayerData
 		string save = string.Empty;
 		for (int i = 0; i < sorted.Count; i++)
 		{
-			save += sorted[i].Value + ":" + (sorted[i].Key ?? string.Empty).Replace("\n", " ") + "\n";
+			save += sorted[i].Value + ":" + sorted[i].Key + "\n";
 		}
 		EncryptedPlayerPrefs.SetString(key, save);
 		GameManager.HighscoreByAllUsers.Clear();
@@ -384,8 +368,7 @@ public static class PlayerData
 	/// </summary>
 	public static int GetCurrentDifficulty()
 	{
-		int difficulty = GetEncryptedInt(ProfileKey("difficulty"), 0);
-		return Math.Max(0, Math.Min(difficulty, Common.difficulty.Length - 1));
+		return GetEncryptedInt(ProfileKey("difficulty"), 0);
 	}
 
 	public static void SetCurrentDiffculty(int difficulty)
@@ -408,7 +391,7 @@ public static class PlayerData
 
 	public static void SaveTransactionLog(string log)
 	{
-		EncryptedPlayerPrefs.SetString(goldLogKey, log ?? string.Empty);
+		EncryptedPlayerPrefs.SetString(goldLogKey, log);
 	}
 
 	/// <summary>
@@ -421,7 +404,7 @@ public static class PlayerData
 
 	public static void SaveScrewTransactionLog(string log)
 	{
-		EncryptedPlayerPrefs.SetString(screwLogKey, log ?? string.Empty);
+		EncryptedPlayerPrefs.SetString(screwLogKey, log);
 	}
 
 	#endregion
@@ -481,41 +464,15 @@ public static class PlayerData
 	/// </summary>
 	public static void SaveWaitingVerifyPurchase(int status, string purchaseJson)
 	{
-		string orderId = null;
-		try
-		{
-			using (JsonDocument document = JsonDocument.Parse(purchaseJson ?? string.Empty))
-			{
-				JsonElement orderElement;
-				if (document.RootElement.ValueKind == JsonValueKind.Object
-					&& document.RootElement.TryGetProperty("orderId", out orderElement)
-					&& orderElement.ValueKind == JsonValueKind.String)
-				{
-					orderId = orderElement.GetString();
-				}
-			}
-		}
-		catch (JsonException e)
-		{
-			Debug.LogWarning("SaveWaitingVerifyPurchase: bad purchase JSON: " + e.Message);
-		}
-		if (string.IsNullOrEmpty(orderId))
-		{
-			Debug.LogWarning("SaveWaitingVerifyPurchase: no orderId in " + purchaseJson);
-			return;
-		}
-		PlayerPrefs.SetInt(orderId, status);
+		GooglePurchase purchase = new GooglePurchase(purchaseJson.dictionaryFromJson() as Dictionary<string, object>);
+		PlayerPrefs.SetInt(purchase.orderId, status);
 	}
 
 	/// <summary>
-	/// The status saved for the order, or -1 when none is stored.
+	/// The status saved for the order; the caller checks PlayerPrefs.HasKey first.
 	/// </summary>
 	public static int GetWaitingOrderStatus(string orderId)
 	{
-		if (string.IsNullOrEmpty(orderId) || !PlayerPrefs.HasKey(orderId))
-		{
-			return -1;
-		}
 		return PlayerPrefs.GetInt(orderId);
 	}
 
@@ -584,7 +541,7 @@ public static class PlayerData
 
 	public static void SaveAchievement(string achievements)
 	{
-		EncryptedPlayerPrefs.SetString(GameManager.ProfileID + "_achievement", achievements ?? string.Empty);
+		EncryptedPlayerPrefs.SetString(GameManager.ProfileID + "_achievement", achievements);
 	}
 
 	#endregion
@@ -610,7 +567,7 @@ public static class PlayerData
 		{
 			return string.Empty;
 		}
-		return EncryptedPlayerPrefs.GetString(key) ?? string.Empty;
+		return EncryptedPlayerPrefs.GetString(key);
 	}
 
 	static int GetEncryptedInt(string key, int defaultValue)
@@ -658,10 +615,6 @@ public static class PlayerData
 
 	static string JoinInts(IEnumerable<int> values)
 	{
-		if (values == null)
-		{
-			return string.Empty;
-		}
 		return string.Join(",", values);
 	}
 
@@ -696,10 +649,6 @@ public static class PlayerData
 	/// </summary>
 	static string JoinIntRows(List<int[]> rows)
 	{
-		if (rows == null)
-		{
-			return string.Empty;
-		}
 		List<string> parts = new List<string>();
 		for (int i = 0; i < rows.Count; i++)
 		{
@@ -729,13 +678,9 @@ public static class PlayerData
 	static string JoinWinnerCars(Dictionary<string, int> winners)
 	{
 		string save = string.Empty;
-		if (winners == null)
-		{
-			return save;
-		}
 		foreach (KeyValuePair<string, int> winner in winners)
 		{
-			save += winner.Value + ":" + (winner.Key ?? string.Empty).Replace("\n", " ") + "\n";
+			save += winner.Value + ":" + winner.Key + "\n";
 		}
 		return save;
 	}
