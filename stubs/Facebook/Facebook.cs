@@ -9,7 +9,7 @@ using UnityEngine;
 
 namespace Facebook
 {
-	public enum HttpMethod { GET, POST, DELETE }
+	public enum HttpMethod { GET, POST }
 }
 
 namespace Facebook.MiniJSON
@@ -176,6 +176,12 @@ public static class FB
 		accessToken = "token-" + Guid.NewGuid().ToString("N");
 	}
 
+	/// <summary>A new start of the program (PlayerLoop.Restart): not initialised until Init calls back again.</summary>
+	internal static void Reset()
+	{
+		initialized = false;
+	}
+
 	/// <summary>Test-only: as at a program start: not initialised, signed out, the store empty.</summary>
 	public static void TestReset()
 	{
@@ -274,7 +280,7 @@ public static class FB
 		}
 		if (edge == "scores")
 		{
-			return UserScores(user, method, parameters);
+			return PostScore(user, parameters);
 		}
 		return GraphError("Unknown path components: /" + edge, 2500);
 	}
@@ -377,33 +383,21 @@ public static class FB
 		return new FBResult(string.Empty, null, picture);
 	}
 
-	static FBResult UserScores(GraphUser user, HttpMethod method, Dictionary<string, string> parameters)
+	/// <summary>The game only posts to a user's scores.</summary>
+	static FBResult PostScore(GraphUser user, Dictionary<string, string> parameters)
 	{
-		switch (method)
+		string value;
+		long score;
+		if (user.id != userId)
 		{
-		case HttpMethod.POST:
-			string value;
-			long score;
-			if (user.id != userId)
-			{
-				return GraphError("(#200) Requires the user to be the one signed in to post a score", 200);
-			}
-			if (!parameters.TryGetValue("score", out value) || !long.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out score))
-			{
-				return GraphError("(#100) Missing or invalid parameter: score", 100);
-			}
-			scores[user.id] = score;
-			return new FBResult(JsonValues.Write(new Dictionary<string, object> { ["success"] = true }));
-		case HttpMethod.DELETE:
-			if (user.id != userId)
-			{
-				return GraphError("(#200) Requires the user to be the one signed in to delete a score", 200);
-			}
-			scores.Remove(user.id);
-			return new FBResult(JsonValues.Write(new Dictionary<string, object> { ["success"] = true }));
-		default:
-			return ScoreList(new[] { user.id });
+			return GraphError("(#200) Requires the user to be the one signed in to post a score", 200);
 		}
+		if (!parameters.TryGetValue("score", out value) || !long.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out score))
+		{
+			return GraphError("(#100) Missing or invalid parameter: score", 100);
+		}
+		scores[user.id] = score;
+		return new FBResult(JsonValues.Write(new Dictionary<string, object> { ["success"] = true }));
 	}
 
 	/// <summary>The app's leaderboard as the signed-in user sees it: the user's and the friends' scores.</summary>

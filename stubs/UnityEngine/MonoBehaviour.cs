@@ -155,6 +155,7 @@ namespace UnityEngine
 			Time.timeScale = 1f;
 			Application.loadedLevel = 0;
 			Network.Reset();
+			FB.Reset();
 		}
 
 		/// <summary>The other peer of a network match (another process in Unity): a player connects to this server; false when refused.</summary>
