@@ -8,58 +8,52 @@ using UnityEngine;
 /// Tweens. Each call adds an iTween component to the target that runs the tween over
 /// Time.deltaTime and removes itself when done, so "the object has an iTween component" means a
 /// tween is running. Arguments come in a Hashtable, read at call time: "time" (seconds, default 1),
-/// "delay", "looptype", "islocal", "oncomplete" (a message sent with SendMessage when the tween
-/// ends) with "oncompletetarget" (default: the tweened object) and "oncompleteparams"; per tween
-/// the values below. The motion is linear in time.
+/// "looptype", "islocal", "oncomplete" (a message sent to the tweened object with SendMessage when
+/// the tween ends); per tween the values below. The motion is linear in time.
 /// </summary>
 public class iTween : MonoBehaviour
 {
-	public enum LoopType { none, loop, pingPong }
+	public enum LoopType { none, loop }
 
 	enum Kind { Move, Rotate, Scale, PunchScale }
 
 	Kind kind;
 	float duration = 1f;
-	float delay;
 	LoopType loopType = LoopType.none;
 	bool isLocal;
 	string onComplete;
-	GameObject onCompleteTarget;
-	object onCompleteParams;
 
 	// What the call asked for: an axis left out keeps its value when the tween starts.
 	float? askedX, askedY, askedZ;
 	Vector3? askedVector;
 	Vector3[] askedPath;
 	bool orientToPath;
-	string axis;
 
 	bool started;
 	float elapsed;
-	bool reversed;
 	Vector3 from, to;
 	Vector3[] path;
 	float[] pathLengths;
 
-	/// <summary>Moves to "position" (or the given "x", "y", "z"), or along "path" (Vector3[]), turning along it with "orienttopath" (only about "axis" when that is x, y or z).</summary>
+	/// <summary>Moves to "position" (or the given "x", "y", "z"), or along "path" (Vector3[]), turning along it with "orienttopath".</summary>
 	public static void MoveTo(GameObject target, Hashtable args)
 	{
 		Launch(target, Kind.Move, args);
 	}
 
-	/// <summary>Turns to the Euler angles "rotation" (or the given "x", "y", "z"), each the short way round.</summary>
+	/// <summary>Turns to the given "x", "y", "z" Euler angles, each the short way round.</summary>
 	public static void RotateTo(GameObject target, Hashtable args)
 	{
 		Launch(target, Kind.Rotate, args);
 	}
 
-	/// <summary>Scales to "scale" (or the given "x", "y", "z"); scale is always local.</summary>
+	/// <summary>Scales to the given "x", "y", "z"; scale is always local.</summary>
 	public static void ScaleTo(GameObject target, Hashtable args)
 	{
 		Launch(target, Kind.Scale, args);
 	}
 
-	/// <summary>Pushes the scale out by "amount" (or "x", "y", "z") and lets it spring back to where it was.</summary>
+	/// <summary>Pushes the scale out by "x", "y", "z" and lets it spring back to where it was.</summary>
 	public static void PunchScale(GameObject target, Hashtable args)
 	{
 		Launch(target, Kind.PunchScale, args);
@@ -101,13 +95,9 @@ public class iTween : MonoBehaviour
 		{
 			tween.duration = Convert.ToSingle(value);
 		}
-		if (values.TryGetValue("delay", out value))
-		{
-			tween.delay = Convert.ToSingle(value);
-		}
 		if (values.TryGetValue("looptype", out value))
 		{
-			tween.loopType = value is LoopType ? (LoopType)value : (LoopType)Enum.Parse(typeof(LoopType), value.ToString(), true);
+			tween.loopType = (LoopType)value;
 		}
 		if (values.TryGetValue("islocal", out value))
 		{
@@ -116,14 +106,6 @@ public class iTween : MonoBehaviour
 		if (values.TryGetValue("oncomplete", out value))
 		{
 			tween.onComplete = value as string;
-		}
-		if (values.TryGetValue("oncompletetarget", out value))
-		{
-			tween.onCompleteTarget = value as GameObject;
-		}
-		if (values.TryGetValue("oncompleteparams", out value))
-		{
-			tween.onCompleteParams = value;
 		}
 		if (values.TryGetValue("x", out value))
 		{
@@ -137,8 +119,7 @@ public class iTween : MonoBehaviour
 		{
 			tween.askedZ = Convert.ToSingle(value);
 		}
-		string vectorKey = kind == Kind.Move ? "position" : kind == Kind.Rotate ? "rotation" : kind == Kind.Scale ? "scale" : "amount";
-		if (values.TryGetValue(vectorKey, out value) && value is Vector3)
+		if (kind == Kind.Move && values.TryGetValue("position", out value) && value is Vector3)
 		{
 			tween.askedVector = (Vector3)value;
 		}
@@ -150,10 +131,6 @@ public class iTween : MonoBehaviour
 		{
 			tween.orientToPath = Convert.ToBoolean(value);
 		}
-		if (values.TryGetValue("axis", out value))
-		{
-			tween.axis = value as string;
-		}
 	}
 
 	bool finished;
@@ -164,22 +141,11 @@ public class iTween : MonoBehaviour
 		{
 			return;
 		}
-		float step = Time.deltaTime;
-		if (delay > 0f)
-		{
-			delay -= step;
-			if (delay > 0f)
-			{
-				return;
-			}
-			step = -delay;
-			delay = 0f;
-		}
 		if (!started)
 		{
 			Begin();
 		}
-		elapsed += step;
+		elapsed += Time.deltaTime;
 		while (elapsed >= duration)
 		{
 			Apply(1f);
@@ -189,14 +155,7 @@ public class iTween : MonoBehaviour
 				return;
 			}
 			elapsed = duration > 0f ? elapsed - duration : 0f;
-			if (loopType == LoopType.pingPong)
-			{
-				reversed = !reversed;
-			}
-			else
-			{
-				Apply(0f);
-			}
+			Apply(0f);
 			if (duration <= 0f)
 			{
 				return;
@@ -205,7 +164,7 @@ public class iTween : MonoBehaviour
 		Apply(elapsed / duration);
 	}
 
-	/// <summary>Takes the start values now (after any delay) and works out the end values.</summary>
+	/// <summary>Takes the start values on the tween's first frame and works out the end values.</summary>
 	void Begin()
 	{
 		started = true;
@@ -270,10 +229,6 @@ public class iTween : MonoBehaviour
 	/// <summary>Puts the object where the tween is at fraction t (0..1) of its run.</summary>
 	void Apply(float t)
 	{
-		if (reversed)
-		{
-			t = 1f - t;
-		}
 		switch (kind)
 		{
 		case Kind.Move:
@@ -283,7 +238,7 @@ public class iTween : MonoBehaviour
 				Vector3 ahead = PathPoint(Math.Min(1f, t + 0.01f)) - PathPoint(Math.Max(0f, t - 0.01f));
 				if (ahead.x != 0f || ahead.y != 0f || ahead.z != 0f)
 				{
-					Face(ahead);
+					transform.eulerAngles = Quaternion.LookRotation(ahead).eulerAngles;
 				}
 			}
 			if (isLocal)
@@ -337,28 +292,6 @@ public class iTween : MonoBehaviour
 		return path[path.Length - 1];
 	}
 
-	/// <summary>Turns the object to face along the path; with an axis of x, y or z, only about that axis.</summary>
-	void Face(Vector3 direction)
-	{
-		Vector3 look = Quaternion.LookRotation(direction).eulerAngles;
-		Vector3 current = transform.eulerAngles;
-		switch (axis)
-		{
-		case "x":
-			transform.eulerAngles = new Vector3(look.x, current.y, current.z);
-			break;
-		case "y":
-			transform.eulerAngles = new Vector3(current.x, look.y, current.z);
-			break;
-		case "z":
-			transform.eulerAngles = new Vector3(current.x, current.y, look.z);
-			break;
-		default:
-			transform.eulerAngles = look;
-			break;
-		}
-	}
-
 	void Finish(bool completed)
 	{
 		if (finished)
@@ -369,8 +302,7 @@ public class iTween : MonoBehaviour
 		Destroy(this);
 		if (completed && !string.IsNullOrEmpty(onComplete))
 		{
-			GameObject receiver = onCompleteTarget != null ? onCompleteTarget : gameObject;
-			receiver.SendMessage(onComplete, onCompleteParams, SendMessageOptions.DontRequireReceiver);
+			gameObject.SendMessage(onComplete, null, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 
