@@ -55,45 +55,20 @@ public class UIInput : MonoBehaviour
 	public string text = string.Empty;
 }
 
-/// <summary>Lays its children out in cells, in child order (by name when sorted).</summary>
+/// <summary>Lays its active children out in one row of cells, in child order.</summary>
 public class UIGrid : MonoBehaviour
 {
-	public enum Arrangement { Horizontal, Vertical }
-
-	public Arrangement arrangement = Arrangement.Horizontal;
-	/// <summary>Cells per row (or column); 0 means one line.</summary>
-	public int maxPerLine = 0;
-	public float cellWidth = 200f;
-	public float cellHeight = 200f;
-	public bool sorted = false;
+	const float cellWidth = 200f;
 
 	public void Reposition()
 	{
-		List<Transform> children = new List<Transform>();
+		int x = 0;
 		for (int i = 0; i < transform.childCount; i++)
 		{
 			Transform child = transform.GetChild(i);
 			if (child.gameObject.activeSelf)
 			{
-				children.Add(child);
-			}
-		}
-		if (sorted)
-		{
-			children.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
-		}
-		int x = 0;
-		int y = 0;
-		foreach (Transform child in children)
-		{
-			float depth = child.localPosition.z;
-			child.localPosition = arrangement == Arrangement.Horizontal
-				? new Vector3(cellWidth * x, -cellHeight * y, depth)
-				: new Vector3(cellWidth * y, -cellHeight * x, depth);
-			if (++x >= maxPerLine && maxPerLine > 0)
-			{
-				x = 0;
-				y++;
+				child.localPosition = new Vector3(cellWidth * x++, 0f, child.localPosition.z);
 			}
 		}
 	}
