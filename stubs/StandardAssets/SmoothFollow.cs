@@ -36,12 +36,10 @@ public class SmoothFollow : MonoBehaviour
 	}
 }
 
-/// <summary>Turns toward the target: eased by damping when smooth, at once otherwise.</summary>
+/// <summary>Turns toward the target.</summary>
 public class SmoothLookAt : MonoBehaviour
 {
 	public Transform target;
-	public float damping = 6f;
-	public bool smooth = true;
 
 	void LateUpdate()
 	{
@@ -49,19 +47,6 @@ public class SmoothLookAt : MonoBehaviour
 		{
 			return;
 		}
-		if (smooth)
-		{
-			Vector3 direction = target.position - transform.position;
-			if (direction.x == 0f && direction.y == 0f && direction.z == 0f)
-			{
-				return;
-			}
-			Quaternion rotation = Quaternion.LookRotation(direction);
-			transform.rotation = Quaternion.Slerp(transform.rotation, rotation, Time.deltaTime * damping);
-		}
-		else
-		{
-			transform.LookAt(target);
-		}
+		transform.LookAt(target);
 	}
 }
