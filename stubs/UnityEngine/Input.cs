@@ -72,8 +72,6 @@ namespace UnityEngine
 
 		// ---- Hooks for the player loop ----
 
-		internal static void BeginFrame() { }
-
 		/// <summary>Ends the one-frame states: key and button downs are cleared, a tap's button is released,
 		/// Began/Moved touches become Stationary (a tap's touch becomes Ended), Ended/Canceled touches go.</summary>
 		internal static void EndFrame()

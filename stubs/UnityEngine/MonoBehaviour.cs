@@ -192,7 +192,6 @@ namespace UnityEngine
 		{
 			inFrame = true;
 			Time.Advance(dt);
-			Input.BeginFrame();
 			foreach (MonoBehaviour mb in Behaviours())
 				if (!mb.started && mb.awoken && !mb.destroyed && mb.enabled && mb.gameObject.activeInHierarchy)
 				{
