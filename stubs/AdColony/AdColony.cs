@@ -14,11 +14,8 @@ public static class AdColony
 	public static VideoFinishedDelegate OnVideoFinished;
 	public static V4VCResultDelegate OnV4VCResult;
 
-	static string customId;
-
 	public static void SetCustomID(string customID)
 	{
-		customId = customID;
 	}
 
 	public static void Configure(string appVersion, string appId, string[] zoneIds)

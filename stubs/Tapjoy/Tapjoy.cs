@@ -12,7 +12,6 @@ public static class TapjoyPlugin
 	const string Offline = "the Tapjoy service is not reachable";
 
 	static string handlerName;
-	static string userId;
 
 	public static void SetCallbackHandler(string handlerName)
 	{
@@ -31,7 +30,6 @@ public static class TapjoyPlugin
 
 	public static void SetUserID(string userID)
 	{
-		userId = userID;
 	}
 
 	public static void GetFullScreenAdWithCurrencyID(string currencyID)

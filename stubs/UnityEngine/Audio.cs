@@ -6,15 +6,13 @@ namespace UnityEngine
 		public AudioClip clip;
 		public float volume = 1f;
 		public bool mute;
-		bool playing;
-		AudioClip lastOneShot;
 
-		public void Play() { playing = true; }
-		public void Stop() { playing = false; }
+		public void Play() { }
+		public void Stop() { }
 
-		/// <summary>Plays the clip once over whatever this source plays (here only remembered).</summary>
-		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { lastOneShot = clip; }
+		/// <summary>Plays the clip once over whatever this source plays (here nothing plays).</summary>
+		public void PlayOneShot(AudioClip clip) { }
+		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 	}
 
 	/// <summary>A sound. The game's sounds are not shipped, so every clip is a silent placeholder.</summary>

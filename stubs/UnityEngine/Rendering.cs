@@ -98,20 +98,18 @@ namespace UnityEngine
 
 	public class ParticleSystem : Component
 	{
-		bool playing;
 		public bool enableEmission = true;
 
-		public void Play() { playing = true; }
+		public void Play() { }
 	}
 
 	/// <summary>The legacy particle emitter; emits nothing visible.</summary>
 	public class ParticleEmitter : Component
 	{
 		public bool emit = true;
-		int particleCount;
 
-		/// <summary>One burst of particles (here only counted).</summary>
-		public void Emit() { particleCount++; }
+		/// <summary>One burst of particles (here none).</summary>
+		public void Emit() { }
 	}
 
 	public class Camera : Behaviour
