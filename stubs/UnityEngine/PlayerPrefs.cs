@@ -81,25 +81,22 @@ namespace UnityEngine
 		public static void SetFloat(string key, float value) { Set(key, new Entry { Float = value }); }
 		public static void SetString(string key, string value) { Set(key, new Entry { String = value ?? "" }); }
 
-		public static int GetInt(string key) { return GetInt(key, 0); }
-		public static int GetInt(string key, int defaultValue)
+		public static int GetInt(string key)
 		{
 			Entry entry = Get(key);
-			return entry != null && entry.Int.HasValue ? entry.Int.Value : defaultValue;
+			return entry != null && entry.Int.HasValue ? entry.Int.Value : 0;
 		}
 
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float defaultValue)
+		public static float GetFloat(string key)
 		{
 			Entry entry = Get(key);
-			return entry != null && entry.Float.HasValue ? entry.Float.Value : defaultValue;
+			return entry != null && entry.Float.HasValue ? entry.Float.Value : 0f;
 		}
 
-		public static string GetString(string key) { return GetString(key, ""); }
-		public static string GetString(string key, string defaultValue)
+		public static string GetString(string key)
 		{
 			Entry entry = Get(key);
-			return entry != null && entry.String != null ? entry.String : defaultValue;
+			return entry != null && entry.String != null ? entry.String : "";
 		}
 
 		public static bool HasKey(string key)
