@@ -546,6 +546,6 @@ namespace UnityEngine
 		}
 	}
 
-	public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum ScaleMode { ScaleToFit = 2 }
+	public enum TextAnchor { MiddleLeft = 3, MiddleCenter = 4 }
 }

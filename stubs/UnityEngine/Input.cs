@@ -140,7 +140,7 @@ namespace UnityEngine
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
-	public enum KeyCode { None = 0, DownArrow = 274, RightArrow = 275, LeftArrow = 276 }
+	public enum KeyCode { DownArrow = 274, RightArrow = 275, LeftArrow = 276 }
 
 	public static class Screen
 	{

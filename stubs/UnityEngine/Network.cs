@@ -265,8 +265,8 @@ namespace UnityEngine
 		}
 	}
 
-	public enum NetworkPeerType { Disconnected = 0, Server = 1, Client = 2, Connecting = 3 }
-	public enum RPCMode { Server = 0, Others = 1, OthersBuffered = 5, All = 2, AllBuffered = 6 }
+	public enum NetworkPeerType { Disconnected = 0, Server = 1, Client = 2 }
+	public enum RPCMode { Server = 0, Others = 1, All = 2, AllBuffered = 6 }
 	public enum NetworkConnectionError { NoError = 0, AlreadyConnectedToAnotherServer = -1 }
 	public enum NetworkDisconnection { Disconnected = 19 }
 
