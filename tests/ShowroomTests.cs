@@ -77,7 +77,7 @@ public class ShowroomTests
 
 			// A purchase the store completes (the test's own call) goes to the server's verification, which refuses it: nothing credited.
 			GoogleIAB.TestCompletePurchase(new GooglePurchase(new Dictionary<string, object> { ["orderId"] = "GPA.1", ["productId"] = Common.skuIdentifiers[1], ["signature"] = "sig" }));
-			Assert.True(World.RunUntil(() => PlayerData.GetWaitingOrderStatus("GPA.1") == 0, 200));
+			Assert.True(World.RunUntil(() => PlayerPrefs.HasKey("GPA.1") && PlayerData.GetWaitingOrderStatus("GPA.1") == 0, 200));
 			Assert.Contains("\"answer\":\"INVALID\"", World.Received("giab.php"));
 			Assert.Equal(0, GameManager.Gold);
 			Assert.Equal(50, GameManager.Screws);
