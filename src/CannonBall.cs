@@ -62,7 +62,7 @@ public class CannonBall : BaseAmmunition
             base.HitTarget(hittedTarget);
 
             // SourceSkill must be set, or this throws after the damage is already dealt.
-            this.SourceSkill.OnHitEffect(hittedTarget);
+            this.SourceSkill.OnHitEffect(hittedTarget, this);
         }
     }
 }

@@ -328,7 +328,7 @@ public class FoundTargetCannonBall : BaseAmmunition {
 		// A blocked rear hit still triggers OnAssBackHit but applies no damage or skill effect.
 		if (!hittedTarget.HasBlockAssBack) {
 			base.HitTarget (hittedTarget);
-			this.SourceSkill.OnHitEffect (hittedTarget);
+			this.SourceSkill.OnHitEffect (hittedTarget, this);
 		}
 	}
 	

@@ -125,7 +125,7 @@ public class GlobalCannonBall : BaseAmmunition {
 		hittedTarget.OnGlobalHit (out check);
 		if (!hittedTarget.HasBlockGlobalAbility) {
 			base.HitTarget (hittedTarget);
-			this.SourceSkill.OnHitEffect (hittedTarget);
+			this.SourceSkill.OnHitEffect (hittedTarget, this);
 		}
 	}
 	

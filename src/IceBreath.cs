@@ -29,7 +29,7 @@ public class IceBreath : BaseAmmunition {
 	
 	protected override void HitTarget (Car hittedTarget) {
 		if (!this.affectedCarList.Contains (hittedTarget)) {
-			this.SourceSkill.OnHitEffect (hittedTarget);
+			this.SourceSkill.OnHitEffect (hittedTarget, this);
 		}
 	}
 }

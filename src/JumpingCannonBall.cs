@@ -361,7 +361,7 @@ public class JumpingCannonBall : BaseAmmunition
 		if (!hittedTarget.HasBlockAssBack)
 		{
 			base.HitTarget(hittedTarget);
-			SourceSkill.OnHitEffect(hittedTarget);
+			SourceSkill.OnHitEffect(hittedTarget, this);
 		}
 	}
 

@@ -101,7 +101,7 @@ public class LandMine : BaseAmmunition
 		if (shooterInvulCountdown <= 0 || hittedTarget != Shooter)
 		{
 			base.HitTarget(hittedTarget);
-			SourceSkill.OnHitEffect(hittedTarget);
+			SourceSkill.OnHitEffect(hittedTarget, this);
 		}
 	}
 

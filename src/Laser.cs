@@ -26,7 +26,7 @@ public class Laser : BaseAmmunition
 	protected override void HitTarget(Car hittedTarget){
 		if (!affectedCarList.Contains(hittedTarget))
 		{
-			SourceSkill.OnHitEffect(hittedTarget);
+			SourceSkill.OnHitEffect(hittedTarget, this);
 		}
 	}
 

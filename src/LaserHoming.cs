@@ -70,12 +70,12 @@ public class LaserHoming : BaseAmmunition
 			hittedTarget.OnRocketsHit();
 			if (!hittedTarget.HasBlockGlobalAbility && !hittedTarget.HasBlockRockets)
 			{
-				SourceSkill.OnHitEffect(hittedTarget);
+				SourceSkill.OnHitEffect(hittedTarget, this);
 			}
 		}
 		else
 		{
-			SourceSkill.OnHitEffect(hittedTarget);
+			SourceSkill.OnHitEffect(hittedTarget, this);
 		}
 		
 	}

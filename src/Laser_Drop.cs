@@ -100,7 +100,7 @@ public class Laser_Drop : BaseAmmunition
 				SoundManager.PlayClipEnum(SoundClipEnum.laser_bomb_activated, 0, fl);
 			}
 		}
-		SourceSkill.OnHitEffect(hittedTarget);
+		SourceSkill.OnHitEffect(hittedTarget, this);
 	}
 
 	/// <summary>

@@ -125,7 +125,7 @@ public class Rocket : BaseAmmunition
 		hittedTarget.OnAssBackHit();
 		if (!hittedTarget.HasBlockRockets && !hittedTarget.HasBlockAssBack)
 		{
-			SourceSkill.OnHitEffect(hittedTarget);
+			SourceSkill.OnHitEffect(hittedTarget, this);
 		}
 	}
 }

@@ -349,7 +349,7 @@ public class RocketHoming : BaseAmmunition
                 && !hittedTarget.HasBlockAssBack)
             {
                 base.HitTarget(hittedTarget);
-                SourceSkill.OnHitEffect(hittedTarget);
+                SourceSkill.OnHitEffect(hittedTarget, this);
             }
 		}
     }

@@ -50,7 +50,7 @@ public class RollingBomb : BaseAmmunition
         if (tempShooter)
             Shooter = tempShooter;
         base.HitTarget(hittedTarget);
-        SourceSkill.OnHitEffect(hittedTarget);
+        SourceSkill.OnHitEffect(hittedTarget, this);
     }
     #endregion Methods
 }

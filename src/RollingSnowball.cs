@@ -335,7 +335,7 @@ public class RollingSnowball : BaseAmmunition
             // and rolls on.
             if (currentSize < 3)
             {
-                SourceSkill.OnHitEffect(hittedTarget);
+                SourceSkill.OnHitEffect(hittedTarget, this);
                 EffectManager.HideImmediately(gameObject);
                 GameObject effect = EffectManager.ShowEffect(GraphicalEffect.SnowBallExplode, hittedTarget.carTransform.position + 0.2f * Vector3.up, 1);
                 if (TargetEnemy != null && TargetEnemy.ownerSide == 0)

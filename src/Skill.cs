@@ -38,9 +38,8 @@ public class Skill
 
 	/// <summary>
 	/// One launched shot of a kind that deals no DamageAmount itself (Laze, LazeDrop, LazeHoming,
-	/// Rocket, IceBreath). OnHitEffect does not receive the ammunition, so the damage, the
-	/// ammunition type and the extra effect of such a shot are remembered here, with the
-	/// ammunition launched, until it hits or expires.
+	/// Rocket, IceBreath). The damage, the ammunition type and the extra effect of such a shot are
+	/// remembered here, with the ammunition launched, until it hits or expires.
 	/// </summary>
 	class PendingHit
 	{
@@ -694,14 +693,14 @@ public class Skill
 	#region Hit
 
 	/// <summary>
-	/// Called by the ammunition on every hit. Shots that deal no damage of their own get it here,
+	/// Called by the ammunition on every hit, handing itself over. Shots that deal no damage of their own get it here,
 	/// then the tank's status effect is applied: Laser burns, Freeze freezes, Panza's rockets make
 	/// the car lose control. Cars that ignore ammunition effects (LZ 55) take no status.
 	/// </summary>
-	public void OnHitEffect(Car target)
+	public void OnHitEffect(Car target, BaseAmmunition ammo)
 	{
 		if (target == null || owner == null) return;
-		PendingHit hit = TakePendingHit(target);
+		PendingHit hit = TakePendingHit(target, ammo);
 		if (hit == null && skillNumber == LaserTank)
 		{
 			// Every laser deals no damage itself; a hit matching no remembered shot comes from a
@@ -773,26 +772,13 @@ public class Skill
 		}
 	}
 
-	/// <summary>
-	/// The shot of the ammunition at the car, the live one of this skill nearest to it, which is the
-	/// one reporting the hit.
-	/// </summary>
-	PendingHit TakePendingHit(Car target)
+	PendingHit TakePendingHit(Car target, BaseAmmunition ammo)
 	{
 		PrunePendingHits();
-		BaseAmmunition atCar = null;
-		Vector3 carPos = target.carTransform.position;
-		foreach (BaseAmmunition ammo in Object.FindObjectsOfType(typeof(BaseAmmunition)))
-		{
-			if (ammo.SourceSkill == this && (atCar == null || (ammo.transform.position - carPos).sqrMagnitude < (atCar.transform.position - carPos).sqrMagnitude))
-			{
-				atCar = ammo;
-			}
-		}
 		for (int i = 0; i < pendingHits.Count; i++)
 		{
 			PendingHit hit = pendingHits[i];
-			if (hit.ammo == atCar && (!hit.oncePerCar || !hit.creditedCars.Contains(target)))
+			if (hit.ammo == ammo && (!hit.oncePerCar || !hit.creditedCars.Contains(target)))
 			{
 				hit.hitsLeft--;
 				hit.creditedCars.Add(target);

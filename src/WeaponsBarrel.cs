@@ -104,7 +104,7 @@ public float lob = 0.8f;
         // it reaches zero, takes the hit.
         if(shooterInvulCountdown <= 0f || hittedTarget != Shooter){
             base.HitTarget(hittedTarget);
-            SourceSkill.OnHitEffect(hittedTarget);
+            SourceSkill.OnHitEffect(hittedTarget, this);
         }
     }
  

@@ -114,6 +114,14 @@ public class WeaponTests
 			{
 				Assert.NotEmpty(hits);
 				if (form == SkillForm.Homing || form == SkillForm.Global) Assert.Single(hits);
+				if (kind == typeof(Rocket))
+				{
+					// The whole volley reaches the rival together, and each rocket deals its own damage: 6 + 3 + 3 + 3, or 8 + 8.
+					foreach (BaseAmmunition s in shots) s.transform.position = rival.carTransform.position;
+					foreach (BaseAmmunition s in Enumerable.Reverse(shots)) s.gameObject.SendMessage("OnTriggerEnter", rival.collider);
+					Assert.Equal(health - (tank == 3 ? 15 : 16), rival.CurrentHealth);
+					hits.Clear();
+				}
 				foreach (BaseAmmunition s in hits)
 				{
 					float hp = rival.CurrentHealth;
