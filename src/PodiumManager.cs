@@ -5,8 +5,7 @@ using System.Collections;
 /// Award ceremony at the end of a Grand Prix or Grand Platium. It lives in each race scene, with
 /// the podium, the camera spot and the three stands (first, second, third) set in the inspector.
 /// LaunchAwards returns at once: it stands the top three on the podium, points the camera at it
-/// and fires fireworks until the player leaves with "Next".
-/// SoundClipEnum has no applause clip, so the ceremony plays no "applauseClap" loop.
+/// and fires fireworks and an applause loop until the player leaves with "Next".
 /// </summary>
 public class PodiumManager : MonoBehaviour
 {
@@ -44,6 +43,7 @@ public class PodiumManager : MonoBehaviour
 			PlaceCar(winners[i], standPoints[i].position, standPoints[i].rotation);
 		}
 		CameraControl.ViewAwards(cameraPos, podium);
+		SoundManager.PlayClipLoop(SoundClipEnum.applauseClap, 0f, "applauseClap");
 
 		StartCoroutine(IEFireworks(podium.position));
 	}

@@ -39,6 +39,7 @@ public enum SoundClipEnum
 	sung_may = 36,
 	tankfire = 37,
 	warning = 38,
+	applauseClap = 39,
 	theme_menu = 100,
 	map1 = 101,
 	map2 = 102,

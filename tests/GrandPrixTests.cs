@@ -73,11 +73,13 @@ public class GrandPrixTests
 		Assert.Contains("finish_grand_prix_map_3:1", World.Received("userlog.php"));
 		Assert.Equal(1, EncryptedPlayerPrefs.GetInt("not_commited_finish_grand_prix"));
 
-		// Next goes back to the showroom; the profile on disk holds the five wins.
+		// Next goes back to the showroom, and the award's applause stops; the profile on disk holds the five wins.
+		Assert.NotNull(GameObject.Find("applauseClap"));
 		int gold = GameManager.Gold;
 		Assert.True(World.RunUntil(() => World.ScreenTexts().Contains("Next"), 500));
 		World.Press("Next");
 		Assert.True(World.RunUntil(() => Application.loadedLevel == 2, 500));
+		Assert.Null(GameObject.Find("applauseClap"));
 		Assert.Empty(PlayerLoop.Errors);
 		World.Restart();
 		Boot.OpeningScene();
