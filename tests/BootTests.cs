@@ -43,7 +43,7 @@ public class BootTests
 		Func<object> host = () => urlRoot.GetValue(root.GetComponent<TankTextureManager>());
 		Assert.True(World.RunUntil(() => host() != null, 100));
 		object firstHost = host();
-		Assert.True(World.RunUntil(() => !firstHost.Equals(host()), 100));
+		Assert.True(World.RunUntil(() => !firstHost.Equals(host()), 1000));
 		World.Run(600);
 		Assert.True(TankTextureManager.TotalDownloadedPercent < 100);
 		Assert.False(GameObject.Find("TouchScreen").GetComponent<TouchScreen>().touchToStart.activeSelf);

@@ -58,14 +58,15 @@ public static class World
 		return value;
 	}
 
-	/// <summary>Runs frames of 0.02 s until the condition holds; false if it never does within maxFrames.</summary>
+	/// <summary>Runs frames of 0.02 s until the condition holds; false if it never does within maxFrames. Each frame also
+	/// leaves web requests a millisecond, since they answer, or fail with the server down, in real time.</summary>
 	public static bool RunUntil(Func<bool> condition, int maxFrames = 3000)
 	{
 		for (int i = 0; i < maxFrames; i++)
 		{
 			if (condition()) return true;
 			PlayerLoop.RunFrames(1, 0.02f);
-			if (server != null) Thread.Sleep(1);
+			Thread.Sleep(1);
 		}
 		return condition();
 	}
