@@ -693,9 +693,10 @@ public class Skill
 	#region Hit
 
 	/// <summary>
-	/// Called by the ammunition on every hit, handing itself over. Shots that deal no damage of their own get it here,
-	/// then the tank's status effect is applied: Laser burns, Freeze freezes, Panza's rockets make
-	/// the car lose control. Cars that ignore ammunition effects (LZ 55) take no status.
+	/// Called by the ammunition on every hit, handing itself over. Shots that deal no damage of
+	/// their own get it here, then the tank's status effect is applied: Laser burns, Freeze
+	/// freezes, Panza's rockets make the car lose control. Cars that ignore ammunition effects
+	/// (LZ 55) take no status.
 	/// </summary>
 	public void OnHitEffect(Car target, BaseAmmunition ammo)
 	{
