@@ -31,7 +31,7 @@ public class AnimatedImagesManager : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		if(isPlaying && timeSinceLastChangeImage<changeImageInterval)
+		if(isPlaying)
 		{
 			timeSinceLastChangeImage += Time.deltaTime;
 			if(timeSinceLastChangeImage>=changeImageInterval)
