@@ -15,6 +15,14 @@ public class AxitRain : MonoBehaviour {
 		if(TIMEDISAPPEAR > 0){
 			TIMEDISAPPEAR -= Time.deltaTime;
 			if(TIMEDISAPPEAR<=0){
+				foreach(Car carScript in affectedCarList){
+					for(int i=carScript.ailmentList.Count-1;i>=0;i--){
+						if(carScript.ailmentList[i].ailmentNumber == 2){
+							carScript.RemoveAilment(carScript.ailmentList[i]);
+						}
+					}
+				}
+				affectedCarList.Clear();
 				gameObject.SetActive(false);
 			}
 		}
@@ -35,7 +43,7 @@ public class AxitRain : MonoBehaviour {
 			flameObject.transform.parent = carScript.carTransform;
 			affectedCarList.Add(carScript);
 			Ailment newAilment = new Ailment(2);
-			// The long duration keeps the burn going until OnTriggerExit removes it.
+			// The long duration keeps the burn going until OnTriggerExit, or the rain ending, removes it.
 			newAilment.EffectDuration = 9999f;
 			carScript.AddAilment(newAilment);
 		}
