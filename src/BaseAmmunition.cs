@@ -567,7 +567,7 @@ public class BaseAmmunition : MonoBehaviour
 
     protected virtual float TimeSinceStartFlyingDown()
     {
-        return (timeToReachTarget - timeToReachHighestPos - FlyDuration);
+        return (timeToReachTarget - FlyDuration - firstVerticalVelocity / gravityForce);
     }
 
     protected virtual void UpdateLastTargetPos()
@@ -673,6 +673,7 @@ public class BaseAmmunition : MonoBehaviour
         Vector3 secondHitedClosetDir = secondHitedClosestPos - fisrtHittedClosestDir;
 
         Destination = (Vector3)fl.position + secondHitedClosetDir * this.SourceSkill.Range;
+        FlyDuration = (Destination - fl.position).magnitude / FlyHorizontalSpeed;
 
         // Set so the shot can now hit its shooter and cannot be reflected a second time.
         isReflected = true;
