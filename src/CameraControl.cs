@@ -15,6 +15,8 @@ public class CameraControl : MonoBehaviour
 	private SmoothLookAt smla;
 	private Camera mainCamera;
 	private static float _newFOV;
+	private float moveBackOldDistance;
+	private int moveBackCount;
 	public static SmoothFollow SmoothFollowScript
 	{
 		get{
@@ -179,13 +181,17 @@ public class CameraControl : MonoBehaviour
 
 	IEnumerator IEMoveBack(float duration)
 	{
-		// Distance is 10 for the duration, then set back to its old value.
-		float oldDistance = CameraControl.staticScript.smfl.distance;
+		// Distance is 10 for the duration, then set back to its old value when the last pending call ends.
+		if(moveBackCount == 0)
+			moveBackOldDistance = CameraControl.staticScript.smfl.distance;
+		moveBackCount++;
 		CameraControl.staticScript.smfl.distance = 10f;
 
 		yield return new WaitForSeconds(duration);
 
-		CameraControl.staticScript.smfl.distance = oldDistance;
+		moveBackCount--;
+		if(moveBackCount == 0)
+			CameraControl.staticScript.smfl.distance = moveBackOldDistance;
 	}
 
 	public static void MoveToTarget(Transform _carTransform)
