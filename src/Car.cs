@@ -1046,7 +1046,7 @@ public class Car : MonoBehaviour {
 		torqueForce = 0;
 		// The engine loop exists only for the player car, and only after its start-up sound
 		// coroutine has created it.
-		if (ownerSide == 0) {
+		if (ownerSide == 0 && carEngineSoundPlayer != null) {
 			carEngineSoundPlayer.GetComponentInChildren<AudioSource>().Stop();
 		}
 		yield return new WaitForSeconds(delay);
@@ -1128,7 +1128,7 @@ public class Car : MonoBehaviour {
 		yield return new WaitForSeconds(delay / 2f);
 		SoundManager.PlayClipEnum(SoundClipEnum.carAccel, 0f, carAccelSoundObj.transform);
 		yield return new WaitForSeconds(SoundManager.GetClipLength(SoundClipEnum.carAccel));
-		if (ownerSide == 0) {
+		if (ownerSide == 0 && carEngineSoundPlayer != null) {
 			carEngineSoundPlayer.GetComponentInChildren<AudioSource>().Play();
 		}
 		yield return new WaitForSeconds(delay / 2f);
@@ -1603,7 +1603,7 @@ public class Car : MonoBehaviour {
 				float rotateDegree = Vector3.Angle(carTransform.forward, hit.contacts[0].normal);
 				// Throttle is cut by the cosine of the angle to the wall normal; e.g. 60 degrees
 				// keeps only half of it.
-				throttleForce -= throttleForce * Mathf.Cos(rotateDegree * Mathf.Deg2Rad);
+				throttleForce -= throttleForce * Mathf.Abs(Mathf.Cos(rotateDegree * Mathf.Deg2Rad));
 				// Hitting a wall ends any speed boost.
 				for (int i = ailmentList.Count - 1; i >= 0; i--) {
 					if (ailmentList[i].ailmentNumber == (int)AilmentEnum.MaximumSpeedOn) {
@@ -1669,8 +1669,8 @@ public class Car : MonoBehaviour {
 				Vector3 hammerMovement = hit.transform.GetComponent<Club>().LastMovement;
 				float rotationDegree = Vector3.Angle(direction, hammerMovement);
 				if (rotationDegree < 90f) {
-					// Mathf.Cos is given the angle in degrees here, not radians.
-					carRigidbody.AddForce( 3000 * hammerMovement * Mathf.Cos(rotationDegree)  , ForceMode.Impulse);
+					// The impulse is scaled by the cosine of the angle between push and club movement.
+					carRigidbody.AddForce( 3000 * hammerMovement * Mathf.Cos(rotationDegree * Mathf.Deg2Rad)  , ForceMode.Impulse);
 				}
 				float closeDegree = Mathf.Min(Vector3.Angle(hit.contacts[0].normal, carTransform.forward), Vector3.Angle(-hit.contacts[0].normal, carTransform.forward));
 				float volume = 0;
@@ -2528,16 +2528,13 @@ public class Car : MonoBehaviour {
 		//Remove ammunition hit background
 		for (int i = _targetingAmmunitions.Count - 1; i >= 0; i-- ) {
 			// Ammunition lifted above 500 counts as gone and leaves the warning list.
-			if (_targetingAmmunitions[i].transform.position.y > 500f) { //Auto hide === xxx Warning, dont ever set this Y value over 500 xxx
+			if (i < _targetingAmmunitions.Count && _targetingAmmunitions[i].transform.position.y > 500f) { //Auto hide === xxx Warning, dont ever set this Y value over 500 xxx
 				RemoveTargetingAmmunitions(_targetingAmmunitions[i]);
 			}
 		}
 		// Closest incoming ammunition goes first, and the display follows only it.
 		_targetingAmmunitions.Sort (delegate(BaseAmmunition ammoX, BaseAmmunition ammoY) {
-			if (ammoX.GetIncomingCountdown(this) <= ammoY.GetIncomingCountdown(this)) {
-				return -1;
-			}
-			return 1;
+			return ammoX.GetIncomingCountdown(this).CompareTo(ammoY.GetIncomingCountdown(this));
 		});
 		if (_targetingAmmunitions.Count > 0 && GamePresentation.TargetingAmmunition != _targetingAmmunitions[0]) {
 			GamePresentation.TargetingAmmunition = _targetingAmmunitions[0];
