@@ -76,6 +76,9 @@ public class EffectManager : MonoBehaviour
 	List<GameObject> weaponsBarrelObj = new List<GameObject>();
 	List<GameObject> detectorDropObj = new List<GameObject>();
 	List<GameObject> boomAirPlaneObj = new List<GameObject>();
+	// Counts how many times each pooled object has been shown, so a pending hide can tell
+	// whether the object was reused since it was scheduled.
+	Dictionary<GameObject, int> showCount = new Dictionary<GameObject, int>();
 	
 	#region Unity methods
 	
@@ -381,6 +384,9 @@ public class EffectManager : MonoBehaviour
 			// Moving the object below 500 marks it as in use for the next scan.
 			fxObject.transform.position = pos;
 			fxObject.SetActive(true);
+			int shown;
+			staticScript.showCount.TryGetValue(fxObject, out shown);
+			staticScript.showCount[fxObject] = shown + 1;
 			ParticleSystem[] par = fxObject.GetComponentsInChildren<ParticleSystem>();
 			foreach( ParticleSystem single in par)
 			{
@@ -446,7 +452,7 @@ public class EffectManager : MonoBehaviour
 	}
 	/// <summary>
 	/// The hide runs later on the manager's coroutine, so it still happens if the caller is gone.
-	/// It does nothing if the object has been destroyed by then.
+	/// It does nothing if the object has been destroyed, or shown again from the pool, by then.
 	/// </summary>
 	public static void Hide(GameObject fxObject, float delay, float particleEndTime)
 	{
@@ -475,6 +481,8 @@ public class EffectManager : MonoBehaviour
 	IEnumerator IEHide(GameObject fxObject, float delay, float particleEndTime)
 	{
 		if (fxObject == null) yield break;
+		int shown;
+		showCount.TryGetValue(fxObject, out shown);
 		// Raises delay to at least particleEndTime so the first wait is never negative. With delay
 		// 0.2 and particleEndTime 0.5, there is no first wait and the object is parked at 0.5
 		// seconds.
@@ -484,7 +492,7 @@ public class EffectManager : MonoBehaviour
 		}
 		yield return new WaitForSeconds(delay - particleEndTime);
 		// The object may have been destroyed during the wait.
-		if (fxObject == null) yield break;
+		if (fxObject == null || IsReshown(fxObject, shown)) yield break;
 		ParticleEmitter[] pes = fxObject.GetComponentsInChildren<ParticleEmitter>();
 		foreach(ParticleEmitter singlePE in pes)
 		{
@@ -495,7 +503,7 @@ public class EffectManager : MonoBehaviour
 		yield return new WaitForSeconds(particleEndTime);
 		
 		// Checked again because the object can be destroyed during the second wait.
-		if(fxObject)
+		if(fxObject && !IsReshown(fxObject, shown))
 		{
 			if(fxObject.transform.parent != effectPoolParent)
 			{	
@@ -507,6 +515,12 @@ public class EffectManager : MonoBehaviour
 			fxObject.transform.position = Vector3.up * 1000f;
 			fxObject.SetActive(false);
 		}
+	}
+	bool IsReshown(GameObject fxObject, int shown)
+	{
+		int now;
+		showCount.TryGetValue(fxObject, out now);
+		return now != shown;
 	}
 	/// <summary>
 	/// Instantiates one prefab for the effect and appends it to that effect's pool list. ShowEffect
