@@ -39,11 +39,13 @@ public class GUITexManager : MonoBehaviour {
 		
 		
 		// Angles are normalised into 0–360. A start of -90 becomes 270, and an end of 0 becomes
-		// 360.
+		// 360. A counter-clockwise end above the start is then moved 360 lower.
 		if(startDegree < 0)
 			startDegree += 360;
 		if(endDegree <= 0)
 			endDegree +=360;
+		if(isClockwise == false && endDegree > startDegree)
+			endDegree -= 360;
 		currentDegree = startDegree;
 	}
 	
@@ -68,9 +70,9 @@ public class GUITexManager : MonoBehaviour {
 			}else
 			{
 				currentDegree -= rotateSpeed * Time.fixedDeltaTime;
-				// Counter-clockwise rotation wraps below 0 back into the 0–360 range before the
-				// end check.
-				if(currentDegree < 0)
+				// When looping, counter-clockwise rotation wraps below 0 back into the 0–360 range
+				// before the end check.
+				if(isLoop && currentDegree < 0)
 				{
 					currentDegree += 360;
 				}
