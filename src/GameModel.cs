@@ -672,7 +672,7 @@ public class GameModel : MonoBehaviour
         // same offical waypoint, check index
         if (_car1.CheckPointTranform.isShortcutCheckPoint && !_car2.CheckPointTranform.isShortcutCheckPoint) return -1;        
         if (!_car1.CheckPointTranform.isShortcutCheckPoint && _car2.CheckPointTranform.isShortcutCheckPoint) return 1;
-        if (_car1.CheckPointTranform.isShortcutCheckPoint && _car2.CheckPointTranform.isShortcutCheckPoint)
+        if (_car1.CheckPointTranform.isShortcutCheckPoint && _car2.CheckPointTranform.isShortcutCheckPoint && _car1.CheckPointTranform.index != _car2.CheckPointTranform.index)
             return (int)Mathf.Sign(_car2.CheckPointTranform.index - _car1.CheckPointTranform.index); // from big to small
         // same offical waypoint in the same road, compare distance
         if ((_car1.carTransform.position - _car1.CheckPointTranform.myTranform.position).sqrMagnitude >
