@@ -39,14 +39,20 @@ public class IPChecker {
 		int[] startIp = FromStringToIpNumber(startIPString);
 		int[] endIp = FromStringToIpNumber(endIPString);
 		
+		int vsStart = 0;
+		int vsEnd = 0;
 		for(int count=0;count<ipNumbers.Length;count++)
 		{
-			if(ipNumbers[count] > endIp[count] || ipNumbers[count] < startIp[count])
+			if(vsStart == 0)
 			{
-				return false;
+				vsStart = ipNumbers[count].CompareTo(startIp[count]);
+			}
+			if(vsEnd == 0)
+			{
+				vsEnd = ipNumbers[count].CompareTo(endIp[count]);
 			}
 		}
-		return true;
+		return vsStart >= 0 && vsEnd <= 0;
 	}
 	
 	static int[] FromStringToIpNumber(string ipAddress)
