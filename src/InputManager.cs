@@ -58,7 +58,7 @@ public class InputManager: MonoBehaviour
 	
 	/// <summary>
 	/// True only when two or more touches lie inside the left and right pad rects at once; the
-	/// rects are tested against raw touch positions, without the y flip DetectDpadClick applies.
+	/// rects are tested against touch positions with y flipped, as DetectDpadClick does.
 	/// </summary>
 	bool IsClickBothLeftRight ()
 	{
@@ -67,10 +67,11 @@ public class InputManager: MonoBehaviour
 		bool foundRight = false;
 		if (Input.touchCount > 1) {
 			for (int i = 0; i < Input.touchCount; i++) {
-				if (GamePresentation.DPadLeftRect.Contains (Input.touches [i].position)) {
+				Vector2 flipped = new Vector2 (Input.touches [i].position.x, Screen.height - Input.touches [i].position.y);
+				if (GamePresentation.DPadLeftRect.Contains (flipped)) {
 					foundLeft = true;
 				}
-				if (GamePresentation.DPadRightRect.Contains (Input.touches [i].position)) {
+				if (GamePresentation.DPadRightRect.Contains (flipped)) {
 					foundRight = true;
 				}
 			}
@@ -368,7 +369,9 @@ public class InputManager: MonoBehaviour
 	    	DebugLogger.Log("Not right "+position, 1f);
 			if(InGameTutorialManager.IsTutorial() && InGameTutorialManager.WaitProcess ){
 				if(!InGameTutorialManager.IsNoButtonTutorial){
-					InGameTutorialManager.staticScript.WaitProcessAction(InGameTutorialManager.InGameTutorialEnum.TurnLeft);
+					if(GamePresentation.DPadLeftRect.Contains(position)){
+						InGameTutorialManager.staticScript.WaitProcessAction(InGameTutorialManager.InGameTutorialEnum.TurnLeft);
+					}
 				}else{
 					InGameTutorialManager.staticScript.ProcessAction();
 				}
