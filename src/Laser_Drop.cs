@@ -47,6 +47,8 @@ public class Laser_Drop : BaseAmmunition
 		left.transform.localPosition = new Vector3(0, 0, 0);
 		gameObject.rigidbody.isKinematic = false;
 		isStarting = false;
+		laser.gameObject.SetActive(false);
+		TIMEDESTROY = 0;
 		hittedCharacters.Clear();
 		cantBeReflected = true;
 	}
