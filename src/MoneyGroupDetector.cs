@@ -4,6 +4,7 @@ using System.Collections.Generic;
 public class MoneyGroupDetector : MonoBehaviour {
 	
 	Transform[] moneyGroupPos;
+	int moneyGroupPosCount = 0;
 	MoneyGroup moneyGroupScript = null;
 	public List<int> carList = new List<int>();
 	
@@ -23,6 +24,7 @@ public class MoneyGroupDetector : MonoBehaviour {
 				j++;
 			}
 		}
+		moneyGroupPosCount = j;
 	}
 	
 	// Update is called once per frame
@@ -67,9 +69,9 @@ public class MoneyGroupDetector : MonoBehaviour {
 		{
 			return;
 		}
-		// The integer Range excludes its upper end, so with three points only the first two can be
-		// picked.
-		int posNumber = Random.Range(0, moneyGroupPos.Length-1);
+		// The integer Range excludes its upper end, so passing the count of found points lets any of
+		// them be picked.
+		int posNumber = Random.Range(0, moneyGroupPosCount);
 		Vector3 euler = moneyGroupPos[posNumber].eulerAngles;
 		// The group is placed 14 units ahead of the spawn point and 0.3 units above it.
 		Vector3 position = moneyGroupPos[posNumber].position + moneyGroupPos[posNumber].forward*14f + moneyGroupPos[posNumber].up*0.3f;
