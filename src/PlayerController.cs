@@ -195,7 +195,7 @@ public class PlayerController: Controller
 			// The value of an accelerometer. Its value strongly depends on your platform. 
 			// For example, 1.0 means a right-angled clockwise turn for iPhone platforms.
 			if(accelX > accelerometerSensitivityMax){
-				leftRightAccelation = 1;
+				leftRightAccelation = Mathf.Sign(accel.x);
 			}else if(accelX > accelerometerSensitivity){
 				leftRightAccelation = accel.x;
 			}else{
