@@ -178,12 +178,14 @@ public class RocketHoming : BaseAmmunition
                 StartedFlying = false;
                 FlyDuration = 0;
                 HideRocket();
+                return;
             }
        }
         else{
             StartedFlying = false;
             FlyDuration = 0;
             HideRocket();
+            return;
         }
         #region update last target pos
 
