@@ -20,6 +20,8 @@ public class SoundManager : MonoBehaviour
     const string oneShotPlayerPrefab = "Prefabs/AudioSourceOneShot";
 
     private static SoundManager staticScript;
+    private int activeVolumeOverrides = 0;
+    private float restoreVolume;
     /// <summary>
     /// Clip cache indexed by the SoundClipEnum value, so every enum value must be below 200.
     /// </summary>
@@ -109,10 +111,11 @@ public class SoundManager : MonoBehaviour
 
     private IEnumerator IEPlayClip(AudioClip audioClip, float delay, float newVolume, Transform parent)
     {
-        // Restores the shared source's volume after the clip's length, so overlapping calls can
-        // restore a volume set by another call.
-        float oldVolume = audio.volume;
+        // Restores the shared source's volume after the clip's length, once no other call
+        // still holds its own volume on it.
         yield return new WaitForSeconds(delay);
+        if (activeVolumeOverrides++ == 0)
+            restoreVolume = audio.volume;
         audio.volume = newVolume;
 
         if (parent == null)
@@ -139,7 +142,8 @@ public class SoundManager : MonoBehaviour
 
         // A null clip waits zero seconds before restoring the volume.
         yield return new WaitForSeconds(audioClip != null ? audioClip.length : 0f);
-        audio.volume = oldVolume;
+        if (--activeVolumeOverrides == 0)
+            audio.volume = restoreVolume;
     }
 
     public static void PlayClipEnum(SoundClipEnum enumClip)
@@ -202,9 +206,8 @@ public class SoundManager : MonoBehaviour
         }
         else
         {
-            // Passes bgmVolume unscaled; PlayClipEnum then multiplies it by sfxVolume / 10, so the
-            // result is not a 0-1 value.
-            PlayClipEnum(enumClip, delay, CameraControl.ParentCamera.transform, bgmVolume);
+            // Passes bgmVolume scaled to a 0-1 value.
+            PlayClip(staticScript.GetClip(enumClip), delay, CameraControl.ParentCamera.transform, bgmVolume / 10f);
             return null;
         }
     }
@@ -246,17 +249,17 @@ public class SoundManager : MonoBehaviour
         {
             if (staticScript.loopClipPlayers[i].name == objectID)
             {
-                // Only a clip found in the cache is stopped; if its cache slot was cleared the
-                // player is left running but the search still stops.
+                // The cache slot is released only if the clip is still cached; the player is
+                // stopped and hidden either way.
                 int clipIndex = System.Array.IndexOf(staticScript.audioClips, staticScript.loopClipPlayers[i].audio.clip);
                 
                 if (clipIndex >= 0)
                 {
                     staticScript.audioClips[clipIndex] = null; //remove references
-                    staticScript.loopClipPlayers[i].audio.clip = null;
-                    EffectManager.HideImmediately(staticScript.loopClipPlayers[i].gameObject);
-                    staticScript.loopClipPlayers.RemoveAt(i);
                 }
+                staticScript.loopClipPlayers[i].audio.clip = null;
+                EffectManager.HideImmediately(staticScript.loopClipPlayers[i].gameObject);
+                staticScript.loopClipPlayers.RemoveAt(i);
                 break;
             }
         }
@@ -299,12 +302,10 @@ public class SoundManager : MonoBehaviour
 
     public static float GetClipLength(SoundClipEnum enumClip)
     {
-        // Always loads from Resources, so background music above 100 that is not cached yet
-        // resolves to null and .length throws.
+        // Loads through GetClip, so background music above 100 comes from TankTextureManager.
         if (staticScript.audioClips[(int)enumClip] == null) //if clip hasn't been loaded yet
         {
-            staticScript.audioClips[(int)enumClip] = (AudioClip)Resources.Load
-                ("Sounds/" + enumClip.ToString());
+            staticScript.audioClips[(int)enumClip] = staticScript.GetClip(enumClip);
         }
         return staticScript.audioClips[(int)enumClip].length;
     }
