@@ -156,9 +156,9 @@ public class SpeedBoostAilment : SpecifiedAilment
         }
 
         parent.unit.ModifierMaxSpeed += parent.PowerParameters[0];
-        // Example: power 20 and maxEngineForce 100 add 120, giving 220. The exact amount is stored
+        // Example: power 20 and maxEngineForce 100 add 20, giving 120. The exact amount is stored
         // so removal subtracts the same value even if maxEngineForce changed meanwhile.
-        boostedAmount = parent.unit.maxEngineForce * (parent.PowerParameters[0] + 100) / 100;
+        boostedAmount = parent.unit.maxEngineForce * parent.PowerParameters[0] / 100;
         parent.unit.maxEngineForce += boostedAmount;
         // Only a car with a PlayerController changes the FOV, and hasVisualEffect makes removal
         // restore 60 only in that case.
