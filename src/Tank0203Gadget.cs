@@ -52,7 +52,7 @@ public class Tank0203Gadget : TankGadgetBase {
 	IEnumerator CheckFillDictionary()
 	{
 		// Polls once a second until cars exist; until then invulCountdown is null and triggers
-		// against cars would throw.
+		// against cars are ignored.
 		while (GameModel.AllCars.Count == 0)
 		{
 			yield return new WaitForSeconds(1f);	
@@ -102,7 +102,9 @@ public class Tank0203Gadget : TankGadgetBase {
 		if (other.transform.root.CompareTag("Car"))
 		{
 			Car otherCar = other.transform.root.GetComponent<Car>();
-			// Throws for a car not present when the dictionary was built.
+			// A car not present when the dictionary was built is added on first contact.
+			if (invulCountdown == null) return;
+			if (!invulCountdown.ContainsKey(otherCar)) invulCountdown.Add(otherCar, 0f);
 			if (invulCountdown[otherCar] <= 0f)
 			{
 				Ailment ailment = new Ailment(1);
