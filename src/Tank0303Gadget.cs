@@ -21,6 +21,7 @@ public class Tank0303Gadget : TankGadgetBase
 	private int texCount;
 	private const float changeTexInterval = 0.25f;
 	private float timeSinceLastBlockRocket;
+	private bool hasBlocked;
 	private const float blockGlobalDuration = 5.0f;
 	private GUIStyle labelStyle;
 	private int controlType;
@@ -101,7 +102,7 @@ public class Tank0303Gadget : TankGadgetBase
 	public override void OnAnythingHit(out bool isBlocked)
 	{
 		// Hits in the first 5 seconds after a block pass without using the charge.
-		if (timeSinceLastBlockRocket < blockGlobalDuration)
+		if (hasBlocked && timeSinceLastBlockRocket < blockGlobalDuration)
 		{
 			isBlocked = true;
 		}
@@ -110,6 +111,7 @@ public class Tank0303Gadget : TankGadgetBase
 			isBlocked = true;
 
 			isActive = false;
+			hasBlocked = true;
 			timeSinceLastBlockRocket = 0f;
 
 			for (int i = 0; i < shieldTransform.Length; i++)
