@@ -812,6 +812,7 @@ public class TankTextureManager : MonoBehaviour {
 
 	IEnumerator IELoadAllBackgroundMusic()
 	{
+		List<AudioClip> clipsAtPassStart = new List<AudioClip>(bgmClips);
 		// Map 2 is fetched first; the loop below skips it.
 		yield return StartCoroutine(IELoadBackgroundMusic(2, false));
 		for(int i=1; i <= 6; i++)
@@ -827,9 +828,12 @@ public class TankTextureManager : MonoBehaviour {
 			}
 		}
 		
-		for(int i=0; i < bgmClips.Count; i++)
+		for(int i=0; i < clipsAtPassStart.Count; i++)
 		{
-			DestroyImmediate(bgmClips[i],true);
+			if(clipsAtPassStart[i] != null && !bgmClips.Contains(clipsAtPassStart[i]))
+			{
+				DestroyImmediate(clipsAtPassStart[i],true);
+			}
 		}
 		
 		isAllBGMLoaded = true;
