@@ -137,7 +137,7 @@ public class Utility : MonoBehaviour {
 		float b0;
 		
 		a1 = (mousePoint.x - cameraPosition.x) / (mousePoint.y - cameraPosition.y);
-		b1 = cameraPosition.y * a1 - cameraPosition.z;
+		b1 = -cameraPosition.y * a1 + cameraPosition.x;
 		a0 = (mousePoint.z - cameraPosition.z) / (mousePoint.y - cameraPosition.y);
 		b0 = -cameraPosition.y * a0 + cameraPosition.z;
 		
