@@ -15,6 +15,7 @@ public class FlamingHose : MonoBehaviour {
 		if(TIMEDISAPPEAR > 0){
 			TIMEDISAPPEAR -= Time.deltaTime;
 			if(TIMEDISAPPEAR<=0){
+				affectedCarList.Clear();
 				gameObject.SetActive(false);
 			}
 		}
