@@ -26,6 +26,9 @@ public class RotateGUITex : MonoBehaviour {
 		if (endDegree <= 0) {
 			endDegree += 360;
 		}
+		if (!isClockwise && endDegree > startDegree) {
+			endDegree -= 360;
+		}
 		currentDegree = startDegree;
 	}
 
@@ -43,7 +46,7 @@ public class RotateGUITex : MonoBehaviour {
 			}
 			else {
 				currentDegree -= rotateSpeed * Time.fixedDeltaTime;
-				if (currentDegree < 0) {
+				if (isLoop && currentDegree < 0) {
 					currentDegree += 360;
 				}
 				if (!isLoop && currentDegree < endDegree) {
