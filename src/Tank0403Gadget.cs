@@ -200,6 +200,9 @@ public class Tank0403Gadget : TankGadgetBase
 		if (other.transform.root.CompareTag("Car"))
 		{
 			Car tc = other.transform.root.GetComponent<Car>();
+			// A car not present when the dictionary was built is added on first contact.
+			if (invulCountdown == null) return;
+			if (!invulCountdown.ContainsKey(tc)) invulCountdown.Add(tc, 0f);
 			// Cars are skipped while dying or still within 5 s of a previous ram.
 			if (!tc.IsDying && invulCountdown[tc] <= 0f)
 			{
