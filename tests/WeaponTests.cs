@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -69,6 +70,27 @@ public class WeaponTests
 			Hit(rival, rocket);
 			Assert.Equal(playerHealth, player.CurrentHealth);
 			Assert.Equal(rivalHealth - 8, rival.CurrentHealth);
+
+			// Panza (given GB 36's reflection) reflects GB 36's ball late in its flight: the ball flies all the way back into GB 36.
+			FieldInfo reflects = typeof(Car).GetField("_hasReflectAbility", BindingFlags.NonPublic | BindingFlags.Instance);
+			reflects.SetValue(rival, true);
+			Fire(player);
+			BaseAmmunition ball = Shots(skill).Single(s => s is CannonBall);
+			World.Run(15);
+			rival.carTransform.position = ball.transform.position + ball.transform.forward;
+			ball.gameObject.SendMessage("OnTriggerEnter", rival.collider);
+			reflects.SetValue(rival, false);
+			World.Run(10);
+			Assert.True(ball.FlyDuration > 0f);
+			float health = player.CurrentHealth;
+			Hit(player, ball);
+			Assert.Equal(health - ball.DamageAmount, player.CurrentHealth);
+
+			// Two shots on the player's warning list are parked (above 500) at once: taking a third off drops both.
+			player.TargetingAmmunitions.AddRange(new[] { incoming, ball });
+			player.RemoveTargetingAmmunitions(rocket);
+			Assert.DoesNotContain(ball, player.TargetingAmmunitions);
+			Assert.DoesNotContain(incoming, player.TargetingAmmunitions);
 		}
 
 		// Now the rival leads by a checkpoint, just ahead of the player: each form the player fires reaches it.
@@ -151,6 +173,29 @@ public class WeaponTests
 		Assert.Contains(rival, GameModel.DeadCars);
 		Assert.DoesNotContain(rival, GameModel.AICars);
 		Assert.True(World.RunUntil(() => rival.IsDied, 100));
+		if (tank == 2)
+		{
+			// The laser trap is parked 30 s after its first hit; thrown again, it starts with its laser off and a new hit gives it 30 s more.
+			Laser_Drop trap = Object.FindObjectOfType<Laser_Drop>();
+			Assert.True(World.RunUntil(() => !trap.gameObject.activeSelf, 2000));
+			Box(player, 0);
+			Fire(player);
+			Assert.Same(trap, Shots(skill).Single(s => s is Laser_Drop));
+			Assert.False(trap.laser.gameObject.activeSelf);
+			Hit(others[0], trap);
+			World.Run(50);
+			Assert.True(trap.gameObject.activeSelf);
+		}
+		if (tank == 4)
+		{
+			// A car in the acid rain burns while the rain lasts (5 s), and no longer once it stops.
+			GameObject rain = new GameObject("AxitRain", typeof(BoxCollider), typeof(AxitRain));
+			rain.GetComponent<AxitRain>().StartFlame();
+			rain.SendMessage("OnTriggerEnter", player.collider);
+			Assert.Contains(player.ailmentList, a => a.ailmentNumber == 2);
+			World.Run(300);
+			Assert.DoesNotContain(player.ailmentList, a => a.ailmentNumber == 2);
+		}
 		Assert.Empty(PlayerLoop.Errors);
 	}
 
