@@ -87,6 +87,26 @@ public class RaceTests
 		Assert.Equal(0f, Time.timeScale);
 		World.Press("Resume");
 		Assert.Equal(1f, Time.timeScale);
+		// With tilt control, a hard left tilt beyond the sensitivity limit steers left.
+		InputManager.ControlType = 1;
+		Input.acceleration = new Vector3(-1.5f, 0f, 0f);
+		World.Run(3);
+		Assert.True(GamePresentation.IsDrawingDpadLeft);
+		Assert.False(GamePresentation.IsDrawingDpadRight);
+		InputManager.ControlType = 0;
+		Input.acceleration = Vector3.zero;
+		// Nitro adds 20% engine force for its 2 s, then takes it back.
+		float force = GameModel.PlayerCar.maxEngineForce;
+		GameModel.PlayerCar.BoostSpeed(20f, 2f);
+		Assert.Equal(force * 1.2f, GameModel.PlayerCar.maxEngineForce, 0);
+		World.Run(150);
+		Assert.Equal(force, GameModel.PlayerCar.maxEngineForce, 0);
+		// Two cars at the same shortcut checkpoint: the one farther from it ranks ahead.
+		Car near = GameModel.AICars[0];
+		near.carTransform.position = RaceScene.ShortcutCheckpointAt(0).transform.position;
+		RaceScene.Enter(near, RaceScene.ShortcutCheckpointAt(0));
+		RaceScene.Enter(GameModel.PlayerCar, RaceScene.ShortcutCheckpointAt(0));
+		Assert.True(GameModel.PlayerCar.currentRank < near.currentRank);
 		foreach (Car ai in GameModel.AICars.ToArray())
 			for (int lap = 0; lap < 3; lap++) RaceScene.Lap(ai);
 		World.Run(2);

@@ -44,6 +44,10 @@ public class TutorialTests
 		Stays(Phase.TurnRight);
 		Tap(GamePresentation.DPadRightRect);
 		Reach(Phase.TurnLeft);
+		// A tap just right of the right pad is no left turn.
+		Rect right = GamePresentation.DPadRightRect;
+		Tap(new Rect(right.xMax, right.y, 10f, right.height));
+		Stays(Phase.TurnLeft);
 		Tap(GamePresentation.DPadLeftRect);
 		Reach(Phase.NormalFire);
 		Tap(GamePresentation.UseMainSkillRect);
