@@ -398,7 +398,7 @@ public class ShowRoomManager : MonoBehaviour
     void RotatePedestal(float _angle)
     {
         blockBoxTransform.collider.enabled = true;
-        Hashtable _agrtov = new Hashtable();
+        Hashtable rotateArgs = new Hashtable();
 
         // Stored before the tween starts so a reload mid-turn lands on the target angle instead of
         // an in-between one.
@@ -406,10 +406,10 @@ public class ShowRoomManager : MonoBehaviour
 
         // The angle goes into "z" but is read from eulerAngles.y; the tween runs in local space,
         // so the stand's own orientation decides which axis this is.
-        _agrtov.Add("z", pedestal.eulerAngles.y + _angle);
-        _agrtov.Add("time", 1f);
-        _agrtov.Add("islocal", true);
-        iTween.RotateTo(pedestal.gameObject, _agrtov);
+        rotateArgs.Add("z", pedestal.eulerAngles.y + _angle);
+        rotateArgs.Add("time", 1f);
+        rotateArgs.Add("islocal", true);
+        iTween.RotateTo(pedestal.gameObject, rotateArgs);
 
         SoundManager.PlayClipEnum(SoundClipEnum.changeMap, 0);
         StartCoroutine(OnNewTankSelected(1f));
