@@ -97,8 +97,8 @@ public static class PlayerData
 		GameManager.UsedTrialWeaponForTanks = LoadIntArray(Key(id, "usedTrialWeapons"), tankSlots);
 		GameManager.CurrentWeaponForTanks = LoadIntArray(Key(id, "currentWeapons"), tankSlots);
 		GameManager.HighscoreEachStages = ParseIntRows(GetEncryptedString(Key(id, "highscoreStages")));
-		GameManager.WinNumberOfMaps = LoadIntArray(Key(id, "winMaps"), 8);
-		GameManager.StarNumberForMaps = LoadIntArray(Key(id, "starMaps"), 8);
+		GameManager.WinNumberOfMaps = LoadIntArray(Key(id, "winMaps"), mapSlots);
+		GameManager.StarNumberForMaps = LoadIntArray(Key(id, "starMaps"), mapSlots);
 		GameManager.WasViewTutorial = GetEncryptedInt(Key(id, "viewTutorial"), 0) != 0;
 		GameManager.DistanceCoverIndex = GetEncryptedFloat(Key(id, "distance"), 0f);
 		GameManager.NumberOfMapDodgeSuccess = LoadIntArray(Key(id, "mapDodge"), 7);
