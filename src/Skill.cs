@@ -712,7 +712,7 @@ public class Skill
 		}
 		if (hit != null && hit.damage > 0)
 		{
-			owner.OnTargetHit(target, (float)hit.damage, hit.typeAmmo);
+			owner.OnTargetHit(target, hit.damage, hit.typeAmmo);
 		}
 		ApplyStatus(target, hit, 2f);
 	}

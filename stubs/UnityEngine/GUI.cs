@@ -96,7 +96,7 @@ namespace UnityEngine
 		internal static void RotateAroundPivot(float angle, Vector2 pivot)
 		{
 			Vector2 p = pivot + offset;
-			float rad = angle * (float)Math.PI / 180f;
+			float rad = angle * Mathf.Deg2Rad;
 			float cos = (float)Math.Cos(rad), sin = (float)Math.Sin(rad);
 			var toOrigin = new Affine { a = 1f, d = 1f, tx = -p.x, ty = -p.y };
 			var rotate = new Affine { a = cos, b = sin, c = -sin, d = cos };
