@@ -27,7 +27,7 @@ public static class RaceScene
 	/// <summary>Registers the prefabs, builds the map choice when scene 3 loads and the track whenever a race level loads.</summary>
 	public static void Install()
 	{
-		for (int tank = 1; tank <= 5; tank++)
+		for (int tank = 1; tank <= Common.numberTypeCar; tank++)
 			for (int upgrade = 0; upgrade < Common.MaxUpgradeNumber(tank); upgrade++)
 				Tank(tank, upgrade);
 		foreach (string[] row in Common.tankGadgetsPrefab)
@@ -85,8 +85,8 @@ public static class RaceScene
 		track.SetActive(false);
 		TrackManager manager = track.AddComponent<TrackManager>();
 
-		manager.startPoints = new Transform[5];
-		for (int i = 0; i < 5; i++)
+		manager.startPoints = new Transform[Common.numberOfCarPerMatch];
+		for (int i = 0; i < Common.numberOfCarPerMatch; i++)
 		{
 			// A staggered grid behind the start line, two abreast.
 			manager.startPoints[i] = Child(track.transform, "StartPoint" + i, new Vector3(i % 2 == 0 ? -2f : 2f, 0f, -4f - 4f * i)).transform;
@@ -96,7 +96,7 @@ public static class RaceScene
 		for (int i = 0; i < CheckpointCount; i++)
 		{
 			GameObject cp = Child(manager.checkPointParent, "Checkpoint" + i, OnTrack(360f * i / CheckpointCount), typeof(BoxCollider), typeof(Checkpoint));
-			cp.tag = "CheckPoint";
+			cp.tag = Common.checkPointTag;
 			cp.GetComponent<BoxCollider>().isTrigger = true;
 		}
 		manager.importantCheckPoint = new[] { 5, 10, 15 }.Select(i => manager.checkPointParent.GetChild(i)).ToArray();
@@ -111,7 +111,7 @@ public static class RaceScene
 		{
 			Vector3 inside = Vector3.Lerp(OnTrack(360f * (6.5f + i) / CheckpointCount), new Vector3(Radius, 0f, 0f), 0.2f);
 			GameObject cp = Child(shortcut.transform, "ShortcutCheckpoint" + i, inside, typeof(BoxCollider), typeof(Checkpoint));
-			cp.tag = "CheckPoint";
+			cp.tag = Common.checkPointTag;
 			cp.GetComponent<BoxCollider>().isTrigger = true;
 		}
 		shortcut.SetActive(true);
@@ -120,7 +120,7 @@ public static class RaceScene
 		for (int i = 0; i < WaypointCount; i++)
 		{
 			GameObject wp = Child(waypoints, "Waypoint" + i, OnTrack(360f * (i + 0.5f) / WaypointCount), typeof(BoxCollider), typeof(WayPoint));
-			wp.tag = "WayPoint";
+			wp.tag = Common.wayPointTag;
 			wp.GetComponent<BoxCollider>().isTrigger = true;
 			manager.wayPointsList.Add(wp.transform);
 		}
@@ -133,7 +133,7 @@ public static class RaceScene
 		{
 			GameObject pos = Child(manager.modifierPosesParent, "ModifierPos" + angle, OnTrack(angle));
 			GameObject detector = Child(pos.transform, "Detector", Vector3.zero, typeof(BoxCollider));
-			detector.tag = "ModifierBoxDetector";
+			detector.tag = Common.modifierBoxDetectorTag;
 			detector.GetComponent<BoxCollider>().isTrigger = true;
 		}
 		manager.dropBoxTransform = new Transform[0];
@@ -230,7 +230,7 @@ public static class RaceScene
 	{
 		GameObject go = new GameObject("Tank");
 		go.SetActive(false);
-		go.tag = "Car";
+		go.tag = Common.carTag;
 		go.layer = Common.layerTank;
 		go.AddComponent<Rigidbody>().mass = 1000f;
 		go.AddComponent<BoxCollider>();
@@ -308,11 +308,11 @@ public static class RaceScene
 		// The pickup box: a trigger tagged ModifierBox, its faces (ModifierBoxTex) and spring (ModifierBoxSpringTex).
 		GameObject box = new GameObject("ModifierBox");
 		box.SetActive(false);
-		box.tag = "ModifierBox";
+		box.tag = Common.modifierBoxTag;
 		box.AddComponent<BoxCollider>().isTrigger = true;
 		box.AddComponent<Renderer>();
-		Child(box.transform, "Faces", Vector3.zero, typeof(Renderer)).tag = "ModifierBoxTex";
-		Child(box.transform, "Spring", Vector3.zero, typeof(Renderer)).tag = "ModifierBoxSpringTex";
+		Child(box.transform, "Faces", Vector3.zero, typeof(Renderer)).tag = Common.modifierBoxTexTag;
+		Child(box.transform, "Spring", Vector3.zero, typeof(Renderer)).tag = Common.modifierBoxSpringTag;
 		box.AddComponent<ModifierBox>();
 		PlayerLoop.RegisterAsset(Common.modifierBoxPrefab, box);
 		foreach (FieldInfo f in typeof(Common).GetFields(BindingFlags.Public | BindingFlags.Static).Where(f => f.FieldType == typeof(string)))

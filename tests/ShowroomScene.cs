@@ -28,8 +28,8 @@ public static class ShowroomScene
 		showroom.inputManager = input;
 
 		showroom.pedestal = MenuScene.Child(Showroom, "Pedestal").transform;
-		showroom.listCar = new Transform[5];
-		for (int tank = 1; tank <= 5; tank++)
+		showroom.listCar = new Transform[Common.numberTypeCar];
+		for (int tank = 1; tank <= Common.numberTypeCar; tank++)
 		{
 			GameObject car = MenuScene.Child(showroom.pedestal.gameObject, "Tank" + tank);
 			CarShowRoom carShowRoom = car.AddComponent<CarShowRoom>();

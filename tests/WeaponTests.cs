@@ -273,7 +273,7 @@ public class WeaponTests
 		GameObject detector = new GameObject("Detector", typeof(BoxCollider));
 		detector.transform.parent = pos.transform;
 		detector.transform.localPosition = Vector3.zero;
-		detector.tag = "ModifierBoxDetector";
+		detector.tag = Common.modifierBoxDetectorTag;
 		detector.GetComponent<BoxCollider>().isTrigger = true;
 		manager.dropBoxTransform = new[] { poses.GetChild(0) };
 		manager.homingBoxTransform = new[] { poses.GetChild(1) };
