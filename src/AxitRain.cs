@@ -16,11 +16,7 @@ public class AxitRain : MonoBehaviour {
 			TIMEDISAPPEAR -= Time.deltaTime;
 			if(TIMEDISAPPEAR<=0){
 				foreach(Car carScript in affectedCarList){
-					for(int i=carScript.ailmentList.Count-1;i>=0;i--){
-						if(carScript.ailmentList[i].ailmentNumber == 2){
-							carScript.RemoveAilment(carScript.ailmentList[i]);
-						}
-					}
+					RemoveBurn(carScript);
 				}
 				affectedCarList.Clear();
 				gameObject.SetActive(false);
@@ -53,16 +49,20 @@ public class AxitRain : MonoBehaviour {
 	void OnTriggerExit(Collider other){
 		Car carScript = other.transform.root.GetComponent<Car>();
 		if( carScript!=null && affectedCarList.Contains(carScript)){
-			// Walks backwards because RemoveAilment shrinks ailmentList during the loop.
-			for(int i=carScript.ailmentList.Count-1;i>=0;i--){
-				if(carScript.ailmentList[i].ailmentNumber == 2){
-					carScript.RemoveAilment(carScript.ailmentList[i]);
-				}
-			}
+			RemoveBurn(carScript);
 			affectedCarList.Remove(carScript);
 			
 			
 		}
 		
+	}
+	
+	void RemoveBurn(Car carScript){
+		// Walks backwards because RemoveAilment shrinks ailmentList during the loop.
+		for(int i=carScript.ailmentList.Count-1;i>=0;i--){
+			if(carScript.ailmentList[i].ailmentNumber == 2){
+				carScript.RemoveAilment(carScript.ailmentList[i]);
+			}
+		}
 	}
 }
