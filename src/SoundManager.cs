@@ -302,12 +302,9 @@ public class SoundManager : MonoBehaviour
 
     public static float GetClipLength(SoundClipEnum enumClip)
     {
-        // Loads through GetClip, so background music above 100 comes from TankTextureManager.
-        if (staticScript.audioClips[(int)enumClip] == null) //if clip hasn't been loaded yet
-        {
-            staticScript.audioClips[(int)enumClip] = staticScript.GetClip(enumClip);
-        }
-        return staticScript.audioClips[(int)enumClip].length;
+        // GetClip loads and caches the clip, so background music above 100 comes from
+        // TankTextureManager.
+        return staticScript.GetClip(enumClip).length;
     }
 
     public static void UpdateVolume()
