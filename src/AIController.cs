@@ -28,10 +28,10 @@ public class AIController : Controller {
     private float _turnCheckInterval = 0.1f;
 	private float TurnCheckInterval {
 		// Scales the base interval down as speed rises above 25, shortens it by 0.01 per rank
-		// number, and lengthens it while ahead of the player. At speed 50, rank 3 and no extra:
-		// 0.1 / 2 - 0.03 = 0.02 seconds. It can reach zero or go negative, and then a check runs
-		// every step.
-		get { return _turnCheckInterval / Mathf.Max(1f, carScript.CurrentSpeed / 25f) - 0.01f * carScript.currentRank + additionalTurnCheckInterval; }
+		// number, and lengthens it while ahead of the player. At speed 50, rank 2 and no extra:
+		// 0.1 / 2 - 0.02 = 0.03 seconds. It is kept at two physics steps or more, so the turn a
+		// check starts, which lasts the interval less one step, is never zero or negative.
+		get { return Mathf.Max(2 * Time.fixedDeltaTime, _turnCheckInterval / Mathf.Max(1f, carScript.CurrentSpeed / 25f) - 0.01f * carScript.currentRank + additionalTurnCheckInterval); }
 	}
 
 	private float timeSinceLastGainModifier;
@@ -221,6 +221,9 @@ public class AIController : Controller {
 
 	private void CheckTurn(float deltaTime)
 	{
+		// Cleared at the start of every check, so a detected obstacle steers this decision, the
+		// braking and the turn that follow it. It must be detected again to persist.
+		obstacleAvoidPoint = Vector3.zero;
 		if (isAvoidingCyclone) {
 			avoidancePoint = cycloneTransform.position;
 		} else {
@@ -265,10 +268,6 @@ public class AIController : Controller {
             }
 		}
 		
-
-		// Cleared after every check, so a detected obstacle affects only this decision and the
-		// braking that follows it. It must be detected again to persist.
-		obstacleAvoidPoint = Vector3.zero;
 	}
 
     private void CheckBrake()

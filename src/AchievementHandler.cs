@@ -307,6 +307,7 @@ public class AchievementHandler : MonoBehaviour
 		{
 			ShowNextAchievement();
 		}
+		CheckTouchHideAchievement();
 	}
 
 	void FixedUpdate()
@@ -352,7 +353,6 @@ public class AchievementHandler : MonoBehaviour
 			// 3 until the popup is gone.
 			GamePresentation.staticScript.timeShowFinishBoardCountdown = 3;
 		}
-		CheckTouchHideAchievement();
 	}
 
 	/// <summary>
@@ -635,8 +635,7 @@ public class AchievementHandler : MonoBehaviour
 		break;
 
 		case AchievementIDEnum.WIN_WITH_ALL_TANKS:
-			GameManager.Gold+=1000;
-			GameManager.ForCheckGold += 1000;
+			GameManager.Screws+=1000;
 		break;
 
 		case AchievementIDEnum.DESTROY_BY_MACHINEGUN_COUNT:
@@ -1693,9 +1692,9 @@ public class AchievementHandler : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Runs from FixedUpdate and only while the list is showing. On devices, a touch that begins
-	/// outside the padded list area hides the list, and a touch inside starts a drag scroll tracked
-	/// by fingerId.
+	/// Runs from Update, once a frame like the input it reads, and only while the list is showing.
+	/// On devices, a touch that begins outside the padded list area hides the list, and a touch
+	/// inside starts a drag scroll tracked by fingerId.
 	/// </summary>
 	void CheckTouchHideAchievement()
 	{

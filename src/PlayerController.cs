@@ -17,9 +17,9 @@ public class PlayerController: Controller
         get
         {
             // The interval shrinks as speed goes above 25 and as the rank number rises. For
-            // example, speed 50 and rank 3 gives 0.2/2 - 0.03 = 0.07 s. A high rank can drive it
-            // to zero or below.
-            return turnCheckInterval / Mathf.Max(1, carScript.CurrentSpeed / 25.0f) - 0.01f * carScript.currentRank;
+            // example, speed 50 and rank 3 gives 0.2/2 - 0.03 = 0.07 s. It is kept at two physics
+            // steps or more, so a turn, which lasts the interval less one step, is never negative.
+            return Mathf.Max(2 * Time.fixedDeltaTime, turnCheckInterval / Mathf.Max(1, carScript.CurrentSpeed / 25.0f) - 0.01f * carScript.currentRank);
         }
     }
 	
@@ -312,6 +312,9 @@ public class PlayerController: Controller
 	
 	void CheckTurn(float deltaTime)
 	{
+		// The avoidance point is cleared at the start of every check, so it has to be detected
+		// again each time, and the braking and turn that follow the check still see it.
+		obstacleAvoidPoint = Vector3.zero;
         if (isAvoidingCyclone)  avoidancePoint = cycloneTransform.position;
         else CheckObstacleAvoidance();
 		
@@ -348,10 +351,6 @@ public class PlayerController: Controller
 		default:
 			break;
 		}
-		
-		// The avoidance point is cleared after every check, so it has to be detected again each
-		// time.
-		obstacleAvoidPoint = Vector3.zero;
 	}
 	
 	int DontTurnTemptingValue()

@@ -83,6 +83,24 @@ public class AchievementTests
 		string[] texts = World.ScreenTexts();
 		Assert.Contains("Finish a race on " + Common.mapNames[1] + " in 120 seconds or less.", texts);
 		Assert.Contains("Finish a race on " + Common.mapNames[0] + " in 90 seconds or less.", texts);
+		// A tap beside the list closes it, also on a frame that runs no fixed step.
+		Assert.True(AchievementHandler.IsShowingAchievement);
+		Time.fixedDeltaTime = 1f;
+		Input.Press(new Vector2(20f, Screen.height / 2f));
+		World.Run(1);
+		Time.fixedDeltaTime = 0.02f;
+		World.Run(60);
+		Assert.False(AchievementHandler.IsShowingAchievement);
+
+		// Wins with every model: Tanks Master pays the 1000 screws that its popup shows, and no gold.
+		int gold = GameManager.Gold;
+		screws = GameManager.Screws;
+		for (int tank = 1; tank <= Common.numberTypeCar; tank++)
+			for (int upgrade = 0; upgrade < Common.MaxUpgradeNumber(tank); upgrade++)
+				PlayerData.UpdateWinAllTank(tank, upgrade);
+		Assert.True(World.RunUntil(() => World.ScreenTexts().Contains("Achievement Unlocked: Tanks Master. Reward: 1000 screw"), 10));
+		Assert.Equal(screws + 1000, GameManager.Screws);
+		Assert.Equal(gold, GameManager.Gold);
 		Assert.Empty(PlayerLoop.Errors);
 	}
 

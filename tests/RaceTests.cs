@@ -43,6 +43,18 @@ public class RaceTests
 		RaceScene.Enter(rival, RaceScene.WaypointAt(0));
 		World.Run(25);
 		Assert.True(rival.carRigidbody.angularVelocity.y < 0f, "steers left, towards waypoint 1");
+		// The others pass checkpoint 1, so the rival is last; on nitro at 50 each of its checks still starts a turn.
+		foreach (Car other in rivals.Skip(1).Append(player)) RaceScene.Enter(other, RaceScene.CheckpointAt(1));
+		Assert.Equal(4, rival.currentRank);
+		rival.carTransform.position = (wp0 + wp1) / 2f;
+		rival.carTransform.rotation = Quaternion.LookRotation(Quaternion.Euler(0f, 90f, 0f) * (wp1 - wp0));
+		rival.BoostSpeed(20f, 2f);
+		rival.carRigidbody.velocity = 50f * rival.carTransform.forward;
+		rival.carRigidbody.angularVelocity = Vector3.zero;
+		World.Run(1);
+		float firstStep = rival.carRigidbody.angularVelocity.y;
+		World.Run(24);
+		Assert.True(rival.carRigidbody.angularVelocity.y < firstStep, "keeps steering left at speed, last");
 
 		// Backwards over the finish line: no lap. Then three laps; the standings put the player first.
 		RaceScene.Enter(player, RaceScene.CheckpointAt(RaceScene.CheckpointCount - 1));
