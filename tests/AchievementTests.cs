@@ -85,10 +85,11 @@ public class AchievementTests
 		Assert.Contains("Finish a race on " + Common.mapNames[0] + " in 90 seconds or less.", texts);
 		// A tap beside the list closes it, also on a frame that runs no fixed step.
 		Assert.True(AchievementHandler.IsShowingAchievement);
+		float fixedStep = Time.fixedDeltaTime;
 		Time.fixedDeltaTime = 1f;
 		Input.Press(new Vector2(20f, Screen.height / 2f));
 		World.Run(1);
-		Time.fixedDeltaTime = 0.02f;
+		Time.fixedDeltaTime = fixedStep;
 		World.Run(60);
 		Assert.False(AchievementHandler.IsShowingAchievement);
 
